@@ -1,0 +1,5 @@
+// Replacement of NGUI: a sprite widget that shows an atlas sprite by name.
+public class UISprite : UIWidget
+{
+    public string spriteName;
+}

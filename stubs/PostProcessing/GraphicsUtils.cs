@@ -1,0 +1,12 @@
+// Replacement of the post-processing stack: the helper that destroys a cached material.
+namespace UnityEngine.PostProcessing
+{
+    public static class GraphicsUtils
+    {
+        public static void Destroy(Object obj)
+        {
+            if (obj != null)
+                Object.Destroy(obj);
+        }
+    }
+}

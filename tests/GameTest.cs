@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Base of every test: a fresh engine stand-in and an empty data folder; the scripts keep static state.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", null);
+        PlayerLoop.RealTime = false;
+        PlayerLoop.Reset();
+        StringManager.g_eCurrLanguage = SystemLanguage.Unknown;
+        ServiceManager.ms_iLanguageEnable = 0;
+    }
+
+    protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    public virtual void Dispose()
+    {
+        PlayerLoop.Reset();
+        try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+}
