@@ -49,7 +49,9 @@ namespace Host
             Persistent();
             Transform root = UIRootObject();
 
-            Node("MainMenuLogic", root).AddComponent<MainMenuLogic>();
+            GameObject logic = Node("MainMenuLogic", root);
+            logic.AddComponent<CommonWebPacketProcess>();
+            logic.AddComponent<MainMenuLogic>();
             Node("TopMenu", root).AddComponent<TopMenu>();
 
             Transform cards = Node("Cards", root).transform;

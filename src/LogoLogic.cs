@@ -60,6 +60,12 @@ public class LogoLogic : MonoBehaviour
 
     IEnumerator Start()
     {
+        Singleton<RecvGlobalData>.Instance.Init();
+        Singleton<RecvGlobalData>.Instance.InitIAP();
+        SingletonMonoDontDestroy<ServiceManager>.Instance.LoadCDNInfo();
+        while (!ServiceManager.LoadCDNString()) yield return null;
+        if (ServiceManager.ms_iOpen == 0) yield break;
+
         SingletonMonoDontDestroy<SoundManager>.Instance.PlayBGM("bgm01", true);		// 아가야배경음악 재생
 
         if ( BundleManager.ms_bUseBundle )

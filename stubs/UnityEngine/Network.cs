@@ -32,6 +32,7 @@ namespace UnityEngine
                 PlayerLoop.Post(() => done?.Invoke(0, null, "Cannot resolve destination host"));
                 return;
             }
+            PlayerLoop.BeginWork();
             Task.Run(async () =>
             {
                 int status = 0; byte[] data = null; string error = null;
@@ -56,7 +57,7 @@ namespace UnityEngine
                     }
                 }
                 catch (Exception e) { status = 0; data = null; error = e.Message; }
-                PlayerLoop.Post(() => done?.Invoke(status, data, error));
+                PlayerLoop.EndWork(() => done?.Invoke(status, data, error));
             });
         }
     }
