@@ -1,5 +1,6 @@
 // The start: does the engine's part (server stand-in, scenes, frame loop) and prints what the screen shows.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,6 +18,7 @@ namespace Host
 
             PlayerLoop.RealTime = true;
             Scenes.Register();
+            PlayerLoop.OnFrameEnd += ShowChanges;
             SceneManager.LoadScene("Logo");
             PlayerLoop.RunUntil(() => PlayerLoop.QuitRequested, seconds);
 
@@ -28,6 +30,23 @@ namespace Host
             }
 
             server.Stop();
+        }
+
+        static string s_strScene = "";
+        static readonly Dictionary<UILabel, string> s_dicShown = new Dictionary<UILabel, string>();
+
+        // The screen as it changes: a new active scene, and each active label whose text is new.
+        static void ShowChanges()
+        {
+            string scene = SceneManager.GetActiveScene().name;
+            if (scene != s_strScene)
+                Console.WriteLine("Scene: " + (s_strScene = scene));
+            foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+            {
+                string shown;
+                if (label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text) && (!s_dicShown.TryGetValue(label, out shown) || shown != label.text))
+                    Console.WriteLine("  " + label.name + ": " + (s_dicShown[label] = label.text));
+            }
         }
     }
 }

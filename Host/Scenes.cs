@@ -55,8 +55,8 @@ namespace Host
             Node("TopMenu", root).AddComponent<TopMenu>();
 
             Transform cards = Node("Cards", root).transform;
-            for (int i = 1; i <= 6; ++i)
-                Card(cards, i, i <= 2 ? eMainMenuCardType.ECT_FREE : (eMainMenuCardType)1, i == 6);
+            for (int i = 1; i <= 7; ++i)
+                Card(cards, i, i <= 2 ? eMainMenuCardType.ECT_FREE : (eMainMenuCardType)1, i >= 6);
         }
 
         // The objects that live across scenes; made once, in whichever scene comes first.

@@ -101,8 +101,6 @@ public class ActorProp : MonoBehaviour
     // 0 keeps the prop in place; above 0 it wanders that far while nobody rides it.
     [SerializeField]
     float WanderRange = 0f;
-    [SerializeField]
-    GameObject BlobShadow = null;
 
     Stack<ActorPropAniStateBase> stackAniState = new Stack<ActorPropAniStateBase>();
     ActorPropAniStateGlobalProperty aniProperty;
@@ -145,10 +143,6 @@ public class ActorProp : MonoBehaviour
         m_matController = gameObject.GetComponentInChildren<SimpleMaterialControl>();
         m_soundObject = gameObject.GetComponent<SoundObject>();
         m_kDummyRoot = gameObject.GetComponentInChildren<PropDummyPosRoot>();
-        if (WayPointPath == null)
-        {
-            WayPointPath = gameObject.GetComponentInChildren<PropWayPointPath>();
-        }
         if (transform.parent != null)
         {
             m_kPropRoot = transform.parent.GetComponent<PropRoot>();
@@ -272,11 +266,6 @@ public class ActorProp : MonoBehaviour
         return null;
     }
 
-    public ActorPropAniStateGlobalProperty GetAniProperty()
-    {
-        return aniProperty;
-    }
-
     // The play animation of this prop, chosen by AniType, on a fresh stack so that play cycles do
     // not pile up states.
     void DoPlayAniState()
@@ -351,8 +340,6 @@ public class ActorProp : MonoBehaviour
 
     public int GetActorCount()
     {
-        // A destroyed rider never gets off through OnActorPropOut, so it is dropped here.
-        m_listOnActor.RemoveAll(a => a == null);
         return m_listOnActor.Count;
     }
 
@@ -459,21 +446,12 @@ public class ActorProp : MonoBehaviour
     public void EnableBlobShadow(bool bEnable)
     {
         m_bEnableBlowShadow = bEnable;
-        if (BlobShadow != null)
-        {
-            BlobShadow.SetActive(bEnable);
-        }
     }
 
     public void ShowShadow(bool bValue)
     {
         if (m_bEnableBlowShadow == false)
             return;
-
-        if (BlobShadow != null)
-        {
-            BlobShadow.SetActive(bValue);
-        }
     }
     #endregion Property
 
@@ -613,8 +591,7 @@ public class ActorProp : MonoBehaviour
     }
 
     // Runs the path from the nearest point on, in the direction that point's reverse flag gives,
-    // staying at each point for its stayTime. The points are read once at the start, so a path
-    // placed under the prop itself does not move along with it.
+    // staying at each point for its stayTime.
     IEnumerator STATE_PATH_MOVE()
     {
         List<Vector3> listPos = new List<Vector3>();

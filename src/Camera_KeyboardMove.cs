@@ -26,6 +26,7 @@ public class Camera_KeyboardMove : CameraBase
 	public override bool Process(Transform camera)
 	{
 		DragProcess();
+		MoveCam(0);
 
 		return true;
 	}

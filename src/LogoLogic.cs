@@ -63,7 +63,7 @@ public class LogoLogic : MonoBehaviour
         Singleton<RecvGlobalData>.Instance.Init();
         Singleton<RecvGlobalData>.Instance.InitIAP();
         SingletonMonoDontDestroy<ServiceManager>.Instance.LoadCDNInfo();
-        while (!ServiceManager.LoadCDNString()) yield return null;
+        while (!ServiceManager.ms_bCDNLoaded && !ServiceManager.LoadCDNString()) yield return null;
         if (ServiceManager.ms_iOpen == 0) yield break;
 
         SingletonMonoDontDestroy<SoundManager>.Instance.PlayBGM("bgm01", true);		// 아가야배경음악 재생

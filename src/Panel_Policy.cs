@@ -19,6 +19,8 @@ public class Panel_Policy : MonoBehaviour
 			m_kWebViewObject.Init();
 
 		m_bInit = true;
+
+		SetUIString();
 	}
 
 	public void SetUIPolicy( string _strURL, delegateVoidCallback _nextFunc )

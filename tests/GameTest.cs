@@ -10,8 +10,11 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 
+    static readonly string s_gameServer = URLDefine.g_strGameServerDomain;
+
     protected GameTest()
     {
+        URLDefine.g_strGameServerDomain = s_gameServer;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", null);
         PlayerLoop.RealTime = false;

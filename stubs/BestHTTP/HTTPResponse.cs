@@ -13,7 +13,8 @@ namespace BestHTTP
         {
             StatusCode = statusCode;
             Data = data ?? new byte[0];
-            Message = message ?? ((System.Net.HttpStatusCode)statusCode).ToString();
+            string prefix = statusCode + " ";
+            Message = message == null ? ((System.Net.HttpStatusCode)statusCode).ToString() : (message.StartsWith(prefix) ? message.Substring(prefix.Length) : message);
         }
 
         public bool IsSuccess { get { return StatusCode >= 200 && StatusCode < 300; } }

@@ -52,6 +52,8 @@ namespace GoogleARCore
     {
         public static LightEstimate LightEstimate { get; set; } = new LightEstimate(LightEstimateState.Valid, 0.18f, new Color(1f, 1f, 1f, 1f));
 
+        static Frame() { PlayerLoop.OnReset += StandInPlanes.Clear; }
+
         public static bool Raycast(float x, float y, TrackableHitFlags filter, out TrackableHit hitResult)
         {
             hitResult = new TrackableHit();

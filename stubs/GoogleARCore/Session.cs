@@ -19,6 +19,9 @@ namespace GoogleARCore
     {
         public static SessionStatus Status { get; set; } = SessionStatus.Tracking;
 
+        // A status a test set is undone by the reset even if no plane was ever touched.
+        static Session() { UnityEngine.PlayerLoop.OnReset += StandInPlanes.Clear; }
+
         public static void GetTrackables<T>(List<T> trackables, TrackableQueryFilter filter = TrackableQueryFilter.All) where T : Trackable
         {
             trackables.Clear();

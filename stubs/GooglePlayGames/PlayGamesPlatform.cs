@@ -68,6 +68,7 @@ namespace GooglePlayGames
         public void SignOut()
         {
             Debug.Log("PlayGamesPlatform sign-out");
+            Social.StandInSignOut();
         }
     }
 }

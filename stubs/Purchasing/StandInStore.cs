@@ -7,19 +7,26 @@ namespace UnityEngine.Purchasing
     public class StandInStore : IStoreController, IExtensionProvider
     {
         static bool ms_approveNext;
+        static bool ms_duplicateNext;
         static int ms_transaction;
 
         readonly IStoreListener m_listener;
 
         static StandInStore()
         {
-            PlayerLoop.OnReset += () => ms_approveNext = false;
+            PlayerLoop.OnReset += () => ms_approveNext = ms_duplicateNext = false;
         }
 
         // Stand-in only: the next purchase is paid. Tests call this; nothing else does.
         public static void ApproveNextPurchase()
         {
             ms_approveNext = true;
+        }
+
+        // Stand-in only: the next purchase is answered as a duplicate of an earlier unconfirmed one (still unpaid). Tests call this.
+        public static void DuplicateNextPurchase()
+        {
+            ms_duplicateNext = true;
         }
 
         internal StandInStore(IStoreListener listener, ProductCollection products)
@@ -38,11 +45,12 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(Product product)
         {
             bool approved = ms_approveNext;
-            ms_approveNext = false;
+            PurchaseFailureReason reason = ms_duplicateNext ? PurchaseFailureReason.DuplicateTransaction : PurchaseFailureReason.PaymentDeclined;
+            ms_approveNext = ms_duplicateNext = false;
             Debug.Log("Store purchase " + product.definition.id + (approved ? " approved" : " declined"));
             if (!approved)
             {
-                PlayerLoop.Post(() => m_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
+                PlayerLoop.Post(() => m_listener.OnPurchaseFailed(product, reason));
                 return;
             }
             ms_transaction++;

@@ -20,11 +20,15 @@ namespace Server
 
         public string BaseUrl { get { return m_strBase; } }
 
-        public string Start()
+        // Serves the given folder instead of the shipped www/ (a test's own copy of the settings).
+        public GameServer(string root = null) { if (root != null) m_strRoot = root; }
+
+        // A port of 0 takes a free one; a given port lets a stopped server come back at the same address.
+        public string Start(int port = 0)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
             m_strBase = "http://127.0.0.1:" + port + "/";

@@ -21,7 +21,7 @@ namespace UnityEngine
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
             if (m_Class == "android.app.Activity" && methodName == "runOnUiThread" && args.Length > 0 && args[0] is AndroidJavaRunnable r) r();
-            else if (m_Class == "android.widget.Toast" && methodName == "show") Debug.Log("[Android] Toast: " + m_Text);
+            else if (m_Class == "android.widget.Toast" && methodName == "show") Connector.Toast(m_Text);
             else if (IsConnector && methodName == "execute" && args.Length > 0) Connector.Execute(args[0] as string);
             return default(ReturnType);
         }
@@ -54,12 +54,20 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className) { }
     }
 
-    // The native connector: logs each request and answers the "ServiceManager" object on a later frame (no answer for Toast).
-    internal static class Connector
+    // The native connector: logs each request and answers the "ServiceManager" object on a later frame (an error for a refused action, no answer for Toast).
+    public static class Connector
     {
+        // Stand-in only: the requests received, as sent; the last toast shown; an action the device refuses (answered with an error).
+        public static readonly System.Collections.Generic.List<string> Requests = new System.Collections.Generic.List<string>();
+        public static string LastToast;
+        public static string StandInFail;
+
+        static Connector() { PlayerLoop.OnReset += () => { Requests.Clear(); LastToast = null; StandInFail = null; }; }
+
         internal static void Execute(string json)
         {
             Debug.Log("[Android] execute " + json);
+            Requests.Add(json);
             string action = null, caption = null;
             try
             {
@@ -71,9 +79,16 @@ namespace UnityEngine
             }
             catch (JsonException) { }
             if (action == null) return;
-            if (action == "Toast") { Debug.Log("[Android] Toast: " + caption); return; }
-            string reply = "{\"action\":" + JsonSerializer.Serialize(action) + ",\"result\":{\"result\":\"success\"}}";
-            PlayerLoop.Post(() => PlayerLoop.Post(() => Answer("onResonseComplete", reply)));
+            if (action == "Toast") { Toast(caption); return; }
+            bool fail = action == StandInFail;
+            string reply = "{\"action\":" + JsonSerializer.Serialize(action) + (fail ? ",\"error\":{\"message\":\"refused\"}}" : ",\"result\":{\"result\":\"success\"}}");
+            PlayerLoop.Post(() => PlayerLoop.Post(() => Answer(fail ? "onResonseError" : "onResonseComplete", reply)));
+        }
+
+        internal static void Toast(string text)
+        {
+            LastToast = text;
+            Debug.Log("[Android] Toast: " + text);
         }
 
         internal static void Answer(string method, string message)

@@ -158,7 +158,7 @@ namespace UnityEngine
 
     public static class Caching
     {
-        public static bool ClearCache() => true;
+        public static bool ClearCache() { Debug.Log("Caching: cache cleared"); return true; }
         public static bool CleanCache() => true;
         public static bool ready => true;
         public static bool IsVersionCached(string url, int version) => false;

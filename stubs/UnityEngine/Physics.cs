@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Camera projection, raycasts against box colliders, and rigidbodies that only keep their values.
+// Stand-in for the Unity engine: Camera projection, raycasts against box colliders, trigger contacts, and rigidbodies that only keep their values.
 using System;
 using System.Collections.Generic;
 
@@ -221,6 +221,24 @@ namespace UnityEngine
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
+        }
+
+        // The trigger contacts of one physics step: an enabled trigger whose world box overlaps another enabled collider of another
+        // body (a Rigidbody on one of them or a parent) gets OnTriggerStay(other), and the other gets OnTriggerStay(trigger).
+        internal static void TriggerStay()
+        {
+            Collider[] all = Object.FindObjectsOfType<Collider>();
+            foreach (Collider a in all)
+            {
+                if (a == null || !a.isTrigger) continue;
+                foreach (Collider b in all)
+                {
+                    if (b == a || b == null || !a.enabled || !b.enabled || (b.isTrigger && b.GetHashCode() < a.GetHashCode())) continue;
+                    if (a.GetComponentInParent<Rigidbody>() == b.GetComponentInParent<Rigidbody>() || !a.bounds.Intersects(b.bounds)) continue;
+                    a.gameObject.SendMessage("OnTriggerStay", b);
+                    b.gameObject.SendMessage("OnTriggerStay", a);
+                }
+            }
         }
 
         internal static bool Hit(Collider c, Ray ray, float maxDistance, out RaycastHit hit)

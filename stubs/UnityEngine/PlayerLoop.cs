@@ -172,6 +172,7 @@ namespace UnityEngine
                     if (mb.Msgs.Start != null && Call(mb, mb.Msgs.Start) is IEnumerator e) mb.StartCoroutine(e);
                 }
             Each(m => m.FixedUpdate);
+            Physics.TriggerStay();
             Each(m => m.Update);
             RunCoroutines(false);
             RunInvokes();

@@ -39,6 +39,7 @@ namespace UnityEngine
                 PlayerLoop.Post(() => PlayerLoop.Post(() =>
                 {
                     authenticated = !StandInRefuse;
+                    Debug.Log("Sign-in " + (authenticated ? "ok: " + id : "refused"));
                     callback?.Invoke(authenticated, authenticated ? null : "Authentication refused");
                 }));
             }
