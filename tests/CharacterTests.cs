@@ -305,7 +305,7 @@ public class CharacterTests : GameTest
         AniPanel panel = null;
         PlayerLoop.Build(() =>
         {
-            GameObject p = ToyWorld.Node("AniPanel", null), m = ToyWorld.Node("Crong", null);
+            GameObject p = ToyWorld.Node("AniPanel", null), m = ToyWorld.Node("CharItem", null);
             for (int i = 0; i < 4; i++)
             {
                 GameObject g = ToyWorld.Node("Item" + i, p.transform);
@@ -315,12 +315,12 @@ public class CharacterTests : GameTest
             }
             (panel = p.AddComponent<AniPanel>()).items = items;
             (close = ToyWorld.Node("Close", p.transform).AddComponent<AniPanelItem_Delete>()).iType = 1;
-            m.AddComponent<UISprite>().spriteName = "char_crong";
+            m.AddComponent<UISprite>().spriteName = "char_2";
             (menu = m.AddComponent<CharMenuItem>()).itemIndex = (int)CODE_ACTOR_INDEX.ACTOR_CRONG;
         });
         PlayerLoop.Frame();
         menu.OnClick();
-        Assert.Equal("char_crong_sel", menu.GetComponent<UISprite>().spriteName);
+        Assert.Equal("char_2_sel", menu.GetComponent<UISprite>().spriteName);
         Assert.Equal(2, ARController.ms_iChoiseActor);
         Assert.Equal("crong_dance", items[0].GetComponent<UISprite>().spriteName);
 
@@ -332,7 +332,7 @@ public class CharacterTests : GameTest
 
         close.OnClick();
         Assert.Null(CharMenuItem.m_OldItem);
-        Assert.Equal("char_crong", menu.GetComponent<UISprite>().spriteName);
+        Assert.Equal("char_2", menu.GetComponent<UISprite>().spriteName);
         Assert.Equal(-1, ARController.ms_iChoiseActor);
         PlayerLoop.RunFor(0.3f);
         Assert.Equal(100f, panel.transform.localPosition.x, 2);

@@ -42,7 +42,7 @@ namespace Boomlagoon.JSON
         public string GetString(string key)
         {
             JSONValue v = GetValue(key);
-            return v == null ? null : (v.Type == JSONValueType.String ? v.Str : v.ToString());
+            return v == null || v.Type != JSONValueType.String ? null : v.Str;
         }
 
         public double GetNumber(string key)
