@@ -46,6 +46,7 @@ public class WebPacketModule : SingletonMonoDontDestroy<WebPacketModule>
         }
         req.RawData = data;
         req.Send();
+        DebugLog.Log("Send " + kProtocol.strProtocol);
     }
 
     void OnResponse(WebProtocol kProtocol, HTTPRequest req, HTTPResponse resp)
