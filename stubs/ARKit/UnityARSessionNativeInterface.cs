@@ -25,7 +25,6 @@ namespace UnityEngine.XR.iOS
         public double distance;
         public Matrix4x4 localTransform;
         public Matrix4x4 worldTransform;
-        public string anchorIdentifier;
         public bool isValid;
     }
 

@@ -7,12 +7,10 @@ using UnityEngine;
 public class LoadedAssetBundle
 {
     public AssetBundle m_AssetBundle;
-    public int m_ReferencedCount;
 
     public LoadedAssetBundle(AssetBundle assetBundle)
     {
         m_AssetBundle = assetBundle;
-        m_ReferencedCount = 1;
     }
 }
 
@@ -77,28 +75,10 @@ public class AssetBundleManager : MonoBehaviour
     public static void LoadAssetBundle(string assetBundleName)
     {
         EnsureInstance();
-        LoadedAssetBundle bundle;
-        if (m_LoadedAssetBundles.TryGetValue(assetBundleName, out bundle))
-        {
-            bundle.m_ReferencedCount++;
-            return;
-        }
-        if (m_DownloadingWWWs.ContainsKey(assetBundleName))
+        if (m_LoadedAssetBundles.ContainsKey(assetBundleName) || m_DownloadingWWWs.ContainsKey(assetBundleName))
             return;
         m_DownloadingErrors.Remove(assetBundleName);
         m_DownloadingWWWs.Add(assetBundleName, new WWW(BaseDownloadingURL + assetBundleName));
-    }
-
-    public static void UnloadAssetBundle(string assetBundleName)
-    {
-        LoadedAssetBundle bundle;
-        if (!m_LoadedAssetBundles.TryGetValue(assetBundleName, out bundle))
-            return;
-        if (--bundle.m_ReferencedCount > 0)
-            return;
-        if (bundle.m_AssetBundle != null)
-            bundle.m_AssetBundle.Unload(false);
-        m_LoadedAssetBundles.Remove(assetBundleName);
     }
 
     public static T LoadAsset<T>(string assetBundleName, string assetName) where T : UnityEngine.Object

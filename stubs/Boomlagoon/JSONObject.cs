@@ -60,18 +60,6 @@ namespace Boomlagoon.JSON
             return v == null ? null : v.Obj;
         }
 
-        public JSONArray GetArray(string key)
-        {
-            JSONValue v = GetValue(key);
-            return v == null ? null : v.Array;
-        }
-
-        public bool GetBoolean(string key)
-        {
-            JSONValue v = GetValue(key);
-            return v != null && v.Boolean;
-        }
-
         public static JSONObject Parse(string text)
         {
             JSONValue v = JSONValue.ParseText(text, JsonValueKind.Object);

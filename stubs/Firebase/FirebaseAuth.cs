@@ -29,7 +29,6 @@ namespace Firebase.Auth
     {
         public string UserId { get; internal set; }
         public string DisplayName { get; internal set; }
-        public string ProviderId { get { return "google.com"; } }
     }
 
     public class FirebaseAuth

@@ -50,9 +50,10 @@ namespace GoogleARCore
 
     public static class Frame
     {
-        public static LightEstimate LightEstimate { get; set; } = new LightEstimate(LightEstimateState.Valid, 0.18f, new Color(1f, 1f, 1f, 1f));
+        static readonly LightEstimate s_default = new LightEstimate(LightEstimateState.Valid, 0.18f, new Color(1f, 1f, 1f, 1f));
+        public static LightEstimate LightEstimate { get; set; } = s_default;
 
-        static Frame() { PlayerLoop.OnReset += StandInPlanes.Clear; }
+        static Frame() { PlayerLoop.OnReset += () => LightEstimate = s_default; }
 
         public static bool Raycast(float x, float y, TrackableHitFlags filter, out TrackableHit hitResult)
         {

@@ -19,8 +19,7 @@ namespace GoogleARCore
     {
         public static SessionStatus Status { get; set; } = SessionStatus.Tracking;
 
-        // A status a test set is undone by the reset even if no plane was ever touched.
-        static Session() { UnityEngine.PlayerLoop.OnReset += StandInPlanes.Clear; }
+        static Session() { UnityEngine.PlayerLoop.OnReset += () => Status = SessionStatus.Tracking; }
 
         public static void GetTrackables<T>(List<T> trackables, TrackableQueryFilter filter = TrackableQueryFilter.All) where T : Trackable
         {

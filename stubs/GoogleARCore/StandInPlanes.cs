@@ -25,8 +25,6 @@ namespace GoogleARCore
         {
             All.Clear();
             ms_newSeen = 0;
-            Session.Status = SessionStatus.Tracking;
-            Frame.LightEstimate = new LightEstimate(LightEstimateState.Valid, 0.18f, new Color(1f, 1f, 1f, 1f));
         }
 
         // The nearest plane hit by the ray; withinBounds false treats every plane as infinite.

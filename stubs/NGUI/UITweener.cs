@@ -36,11 +36,6 @@ public abstract class UITweener : MonoBehaviour
         tweenFactor = m_dir > 0f ? 0f : 1f;
     }
 
-    public void SetOnFinished(EventDelegate.Callback del)
-    {
-        EventDelegate.Set(onFinished, del);
-    }
-
     void Update()
     {
         if (m_delayLeft < 0f)

@@ -20,7 +20,6 @@ namespace UnityEngine.Purchasing.Security
         public string transactionID { get; internal set; }
         public string productID { get; internal set; }
         public string purchaseToken { get; internal set; }
-        public string orderID { get { return transactionID; } }
     }
 
     public class CrossPlatformValidator

@@ -11,20 +11,15 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
-        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
-        public void AddEvent(AnimationEvent e) { var l = new List<AnimationEvent>(events) { e }; events = l.ToArray(); }
     }
 
     public sealed class AnimationEvent
     {
         public string stringParameter { get; set; }
         public int intParameter { get; set; }
-        public float floatParameter { get; set; }
         public Object objectReferenceParameter { get; set; }
-        public string functionName { get; set; }
         public float time { get; set; }
     }
 
@@ -37,7 +32,6 @@ namespace UnityEngine
         public string name { get; set; }
         public float length => clip != null ? clip.length : 0f;
         public WrapMode wrapMode { get; set; }
-        public float weight { get; set; } = 1f;
         public bool enabled { get => Playing; set { if (value && !m_Playing) Start(); else if (!value) m_Playing = false; } }
         bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever;
 
@@ -49,7 +43,6 @@ namespace UnityEngine
             set { m_Base = value; m_Start = Time.time; }
         }
 
-        public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
 
         public float speed
         {
@@ -87,7 +80,6 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool playAutomatically { get; set; } = true;
 
         // A copied component gets its own states (fresh, not playing) built from the same clips.
         Dictionary<string, AnimationState> States
@@ -120,8 +112,6 @@ namespace UnityEngine
             if (this.clip == null) this.clip = clip;
         }
 
-        public void RemoveClip(string name) { if (States.Remove(name)) m_Order.Remove(name); }
-        public int GetClipCount() => States.Count;
         public AnimationClip GetClip(string name) => States.TryGetValue(name, out var s) ? s.clip : null;
         public AnimationState this[string name] => States.TryGetValue(name, out var s) ? s : null;
 
@@ -142,7 +132,6 @@ namespace UnityEngine
         public void CrossFade(string name, float fadeLength, PlayMode mode = PlayMode.StopSameLayer) => Play(name, mode);
         public void Stop() { foreach (var s in States.Values) s.Stop(); }
         public void Stop(string name) { if (States.TryGetValue(name, out var s)) s.Stop(); }
-        public void Rewind() { foreach (var s in States.Values) s.time = 0; }
         public void Sample() { }
 
         string DefaultName()

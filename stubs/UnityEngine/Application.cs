@@ -19,7 +19,6 @@ namespace UnityEngine
         public static string version { get; set; } = "1.0.0";
         public static string identifier { get; set; } = "com.stub.game";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string LastOpenedURL;
 
@@ -43,7 +42,6 @@ namespace UnityEngine
                 return d;
             }
         }
-        public static string persistentDataPath { get { return temporaryCachePath; } }
 
         public static void OpenURL(string url) { LastOpenedURL = url; Debug.Log("OpenURL: " + url); }
         public static void Quit() { PlayerLoop.Quit(); }
@@ -55,10 +53,8 @@ namespace UnityEngine
         internal static double t, rt;
         internal static float dt = 1f / 30f;
         public static float deltaTime { get { return dt * timeScale; } }
-        public static float unscaledDeltaTime { get { return dt; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float time { get { return (float)t; } }
-        public static float unscaledTime { get { return (float)rt; } }
         public static float realtimeSinceStartup { get { return (float)rt; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
@@ -78,9 +74,5 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { Write("Error: ", message); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
         public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
-        public static bool isDebugBuild { get { return true; } }
     }
 }

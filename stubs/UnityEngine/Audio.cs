@@ -13,7 +13,6 @@ namespace UnityEngine.Audio
 
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer { get; set; }
     }
 }
 
@@ -29,7 +28,6 @@ namespace UnityEngine
         public int samples { get; private set; }
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; }
-        public bool loadInBackground { get; set; }
 
         internal static AudioClip Placeholder(string name) => new AudioClip { name = name };
 
@@ -52,19 +50,15 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public AudioRolloffMode rolloffMode { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public bool bypassEffects { get; set; }
         public bool bypassReverbZones { get; set; }
         public float reverbZoneMix { get; set; } = 1f;
         public int priority { get; set; } = 128;
-        public float panStereo { get; set; }
-        public float dopplerLevel { get; set; } = 1f;
 
         float Elapsed => m_Paused ? m_Elapsed : m_Elapsed + (Time.time - m_Start) * Math.Abs(pitch);
 
@@ -84,12 +78,10 @@ namespace UnityEngine
 
         public void Play() { m_Playing = clip != null; m_Paused = false; m_Elapsed = 0; m_Start = Time.time; }
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) { Play(); m_Elapsed = -delay; }
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volumeScale) { }
         public void Stop() { m_Playing = false; m_Paused = false; m_Elapsed = 0; }
         public void Pause() { if (m_Playing && !m_Paused) { m_Elapsed = Elapsed; m_Paused = true; } }
-        public void UnPause() { if (m_Paused) { m_Paused = false; m_Start = Time.time; } }
         public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
         public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }
     }

@@ -62,12 +62,10 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { PlayerLoop.StopRoutines(this, c => c.method == methodName); }
         public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopRoutines(this, c => c.routine == routine); }
         public void StopCoroutine(Coroutine routine) { PlayerLoop.StopRoutines(this, c => c == routine); }
-        public void StopAllCoroutines() { PlayerLoop.StopRoutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

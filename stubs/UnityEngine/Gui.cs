@@ -14,7 +14,6 @@ namespace UnityEngine
         public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; alignment = other.alignment; normal.textColor = other.normal.textColor; } }
         public int fontSize { get; set; }
         public TextAnchor alignment { get; set; }
-        public bool wordWrap { get; set; }
         public GUIStyleState normal { get; set; } = new GUIStyleState();
     }
 
@@ -34,10 +33,6 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

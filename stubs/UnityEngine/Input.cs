@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; }
         public Quaternion attitude { get; set; } = Quaternion.identity;
-        public Vector3 rotationRate { get; set; }
         public Vector3 gravity { get; set; } = new Vector3(0, -1, 0);
     }
 
@@ -44,7 +43,7 @@ namespace UnityEngine
     {
         static Vector3 s_mouse;
         static bool s_fire, s_fireDown, s_fireUp;
-        static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
         static Touch[] s_touches = new Touch[0];
         static Gyroscope s_gyro = new Gyroscope();
@@ -66,19 +65,17 @@ namespace UnityEngine
 
         public static void SetKey(KeyCode key, bool down)
         {
-            bool was = s_keys.Contains(key);
-            if (down && !was) { s_keys.Add(key); s_keysDown.Add(key); }
-            if (!down && was) { s_keys.Remove(key); s_keysUp.Add(key); }
+            if (down) s_keys.Add(key);
+            else if (s_keys.Remove(key)) s_keysUp.Add(key);
         }
 
         public static void SetTouches(params Touch[] touches) { s_touches = touches ?? new Touch[0]; }
-        public static void SetAxis(string name, float value) { s_axes[name] = value; }
 
         // Clears the one-frame edges (down/up) and the scroll wheel delta; runs at the end of each frame.
         public static void EndFrame()
         {
             s_fireDown = s_fireUp = false;
-            s_keysDown.Clear(); s_keysUp.Clear();
+            s_keysUp.Clear();
             s_axes.Remove("Mouse ScrollWheel");
         }
 
@@ -96,15 +93,9 @@ namespace UnityEngine
         public static bool GetButton(string name) => name == "Fire1" && s_fire;
         public static bool GetButtonDown(string name) => name == "Fire1" && s_fireDown;
         public static bool GetButtonUp(string name) => name == "Fire1" && s_fireUp;
-        public static bool GetMouseButton(int b) => b == 0 && s_fire;
-        public static bool GetMouseButtonDown(int b) => b == 0 && s_fireDown;
-        public static bool GetMouseButtonUp(int b) => b == 0 && s_fireUp;
         public static bool GetKey(KeyCode key) => s_keys.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_keysUp.Contains(key);
-        public static bool anyKey => s_keys.Count > 0 || s_fire;
         public static float GetAxis(string name) => s_axes.TryGetValue(name, out float v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
         public static int touchCount => s_touches.Length;
         public static Touch GetTouch(int index) => s_touches[index];
         public static Touch[] touches => (Touch[])s_touches.Clone();

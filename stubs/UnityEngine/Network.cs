@@ -119,8 +119,6 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogWarning("AssetBundle: not a bundle (" + e.Message + ")"); return null; }
         }
 
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null;
-
         static string Key(string n) => Path.GetFileNameWithoutExtension(n.Replace('\\', '/'));
 
         string Entry(string name)
@@ -131,7 +129,6 @@ namespace UnityEngine
         }
 
         public bool Contains(string name) => Entry(name) != null;
-        public string[] GetAllAssetNames() => m_Entries.Keys.Select(k => k.ToLowerInvariant()).ToArray();
 
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
@@ -161,6 +158,5 @@ namespace UnityEngine
         public static bool ClearCache() { Debug.Log("Caching: cache cleared"); return true; }
         public static bool CleanCache() => true;
         public static bool ready => true;
-        public static bool IsVersionCached(string url, int version) => false;
     }
 }

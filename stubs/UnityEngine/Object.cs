@@ -24,7 +24,6 @@ namespace UnityEngine
             set { Component c = this as Component; if ((object)c != null && (object)c.go != null) c.go.name = value; else objName = value; }
         }
 
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return base.Equals(other); }
         public override int GetHashCode() { return id; }
@@ -47,7 +46,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { if (obj) PlayerLoop.RequestDestroy(obj); }
         public static void DestroyObject(Object obj) { Destroy(obj); }
-        public static void DestroyImmediate(Object obj) { if (obj) PlayerLoop.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {

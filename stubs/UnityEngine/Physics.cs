@@ -16,19 +16,14 @@ namespace UnityEngine
         FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126,
     }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public sealed class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public float aspect => (float)Screen.width / Screen.height;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
@@ -81,14 +76,12 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.GetComponent<Rigidbody>() : null;
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
         internal virtual Bounds LocalBox => new Bounds(Vector3.zero, Vector3.zero);
 
         public Bounds bounds
@@ -118,13 +111,9 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float slopeLimit { get; set; } = 45f;
-        public float stepOffset { get; set; } = 0.3f;
-        public float skinWidth { get; set; } = 0.08f;
         public Vector3 velocity { get; private set; }
         // Stand-in: grounded after a move that does not go up (there is no ground to find).
         public bool isGrounded { get; private set; }
-        public CollisionFlags collisionFlags => CollisionFlags.None;
         internal override Bounds LocalBox => new Bounds(center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f));
 
         public CollisionFlags Move(Vector3 motion)
@@ -136,11 +125,6 @@ namespace UnityEngine
             return CollisionFlags.None;
         }
 
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move(new Vector3(speed.x, 0, speed.z) * Time.deltaTime);
-            return true;
-        }
     }
 
     public class Rigidbody : Component
@@ -151,9 +135,7 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7f;
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 centerOfMass { get; set; }
         public Vector3 worldCenterOfMass => Space3.ToWorld(transform, centerOfMass);
@@ -174,7 +156,6 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Delta(force, mode); }
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.rotation * force, mode);
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
             angularVelocity = Vector3.ClampMagnitude(angularVelocity + Delta(torque, mode), maxAngularVelocity);
@@ -187,15 +168,12 @@ namespace UnityEngine
             AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
         }
         public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion q) { transform.rotation = q; }
         public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)

@@ -60,7 +60,6 @@ namespace UnityEngine
         public static bool QuitRequested;
         public static event Action OnReset;
         public static event Action OnFrameEnd;
-        public static float DeltaTime { get { return Time.dt; } set { Time.dt = value; } }
 
         // ---- host API ----
         public static void Post(Action a)
@@ -329,16 +328,18 @@ namespace UnityEngine
 
         static void DestroyComponent(Component c)
         {
-            var mb = c as MonoBehaviour;
-            if (mb != null)
-            {
-                Disable(mb);
-                StopRoutines(mb, x => true);
-                if (mb.awoken && mb.Msgs.OnDestroy != null) Call(mb, mb.Msgs.OnDestroy);
-                behaviours.Remove(mb);
-            }
+            if (c is MonoBehaviour) TearDown((MonoBehaviour)c);
             c.destroyed = true;
             if ((object)c.go != null) c.go.comps.Remove(c);
+        }
+
+        // Disabled, its coroutines stopped, OnDestroy sent, no more messages.
+        static void TearDown(MonoBehaviour mb)
+        {
+            Disable(mb);
+            StopRoutines(mb, x => true);
+            if (mb.awoken && mb.Msgs.OnDestroy != null) Call(mb, mb.Msgs.OnDestroy);
+            behaviours.Remove(mb);
         }
 
         static void DestroyGameObject(GameObject g)
@@ -346,14 +347,7 @@ namespace UnityEngine
             if (g.destroyed || g.dying) return;
             g.dying = true;
             foreach (Component c in g.comps.ToArray())
-                if (c is MonoBehaviour)
-                {
-                    var mb = (MonoBehaviour)c;
-                    Disable(mb);
-                    StopRoutines(mb, x => true);
-                    if (mb.awoken && mb.Msgs.OnDestroy != null) Call(mb, mb.Msgs.OnDestroy);
-                    behaviours.Remove(mb);
-                }
+                if (c is MonoBehaviour) TearDown((MonoBehaviour)c);
             foreach (Transform ch in g.transform.children.ToArray()) DestroyGameObject(ch.go);
             g.destroyed = true;
             foreach (Component c in g.comps) c.destroyed = true;

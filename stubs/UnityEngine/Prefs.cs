@@ -57,11 +57,8 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
         public static void SetInt(string key, int value) => Put(key, "i" + value.ToString(CultureInfo.InvariantCulture));
         public static void SetFloat(string key, float value) => Put(key, "f" + value.ToString("R", CultureInfo.InvariantCulture));
-        public static void SetString(string key, string value) => Put(key, "s" + value);
         public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i', out string v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, 'f', out string v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, 's', out string v) ? v : defaultValue;
@@ -72,10 +69,7 @@ namespace UnityEngine
         static Screen() { PlayerLoop.OnReset += () => { width = 720; height = 1280; sleepTimeout = SleepTimeout.SystemSetting; }; }
         public static int width { get; private set; } = 720;
         public static int height { get; private set; } = 1280;
-        public static float dpi => 320f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static class SleepTimeout

@@ -64,9 +64,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = -1;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureOffset { get => Get("_MainTex_ST_Offset", Vector2.zero); set => m_Props["_MainTex_ST_Offset"] = value; }
-        public Vector2 mainTextureScale { get => Get("_MainTex_ST_Scale", Vector2.one); set => m_Props["_MainTex_ST_Scale"] = value; }
 
         T Get<T>(string n, T def) => m_Props.TryGetValue(n, out object v) && v is T t ? t : def;
 
@@ -82,12 +79,6 @@ namespace UnityEngine
         public void SetColor(int id, Color value) => SetColor(Shader.IdToName(id), value);
         public Color GetColor(string name) => Get(name, default(Color));
         public Color GetColor(int id) => GetColor(Shader.IdToName(id));
-        public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
-        public Vector4 GetVector(string name) => Get(name, default(Vector4));
-        public void SetTexture(string name, Texture value) { m_Props[name] = value; }
-        public Texture GetTexture(string name) => Get<Texture>(name, null);
-        public void EnableKeyword(string k) { }
-        public void DisableKeyword(string k) { }
     }
 
     public class Renderer : Component
@@ -98,8 +89,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public int sortingOrder { get; set; }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         public Material sharedMaterial
@@ -166,17 +155,13 @@ namespace UnityEngine
         }
         public void SetVertices(List<Vector3> v) { vertices = v.ToArray(); }
         public void SetColors(List<Color> c) { colors = c.ToArray(); }
-        public void SetUVs(int channel, List<Vector2> u) { if (channel == 0) uv = u.ToArray(); }
-        public void SetTriangles(int[] t, int submesh) { triangles = (int[])t.Clone(); topology = MeshTopology.Triangles; }
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) { triangles = (int[])indices.Clone(); this.topology = topology; }
-        public int[] GetIndices(int submesh) => (int[])triangles.Clone();
     }
 
     public sealed class MeshFilter : Component
     {
         Mesh m_Mesh;
         int m_Owner;
-        public Mesh sharedMesh { get => m_Mesh; set { m_Mesh = value; m_Owner = 0; } }
 
         // The first access gives this filter its own mesh.
         public Mesh mesh
@@ -199,7 +184,6 @@ namespace UnityEngine
 
     public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
     public enum ParticleSystemScalingMode { Hierarchy = 0, Local = 1, Shape = 2 }
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
     public sealed class ParticleSystem : Component
@@ -240,12 +224,8 @@ namespace UnityEngine
         // The main module's values live in the system; the module struct writes through to it.
         internal float m_Duration = 5f;
         internal bool m_Loop = true, m_PlayOnAwake = true;
-        internal MinMaxCurve m_StartDelay = 0f, m_StartLifetime = 5f, m_StartSpeed = 5f, m_StartSize = 1f, m_StartRotation = 0f, m_Gravity = 0f;
-        internal MinMaxGradient m_StartColor = Color.white;
+        internal MinMaxCurve m_StartDelay = 0f, m_StartLifetime = 5f, m_StartSpeed = 5f, m_StartSize = 1f, m_Gravity = 0f;
         internal ParticleSystemScalingMode m_Scaling = ParticleSystemScalingMode.Local;
-        internal ParticleSystemSimulationSpace m_Space = ParticleSystemSimulationSpace.Local;
-        internal int m_MaxParticles = 1000;
-        internal float m_SimSpeed = 1f;
 
         // Play state; a copy (or a new system) plays from its first query when playOnAwake is set.
         int m_Owner;
@@ -269,18 +249,14 @@ namespace UnityEngine
                 Own();
                 if (!m_Playing) return false;
                 if (m_Loop || m_Paused) return true;
-                return (Time.time - m_Start) * m_SimSpeed < m_Duration + m_StartDelay.Mult + m_StartLifetime.Mult;
+                return (Time.time - m_Start) < m_Duration + m_StartDelay.Mult + m_StartLifetime.Mult;
             }
         }
 
         IEnumerable<ParticleSystem> Targets(bool withChildren) => withChildren ? (IEnumerable<ParticleSystem>)GetComponentsInChildren<ParticleSystem>() : new[] { this };
 
         public bool isPlaying => SelfAlive && !m_Paused;
-        public bool isPaused { get { Own(); return m_Playing && m_Paused; } }
-        public bool isStopped => !SelfAlive;
-        public bool isEmitting => isPlaying;
-        public float time { get { Own(); return m_Playing ? (Time.time - m_Start) * m_SimSpeed : 0f; } }
-        public int particleCount => 0;
+        public float time { get { Own(); return m_Playing ? (Time.time - m_Start) : 0f; } }
         public bool IsAlive() => IsAlive(true);
         public bool IsAlive(bool withChildren) { foreach (var p in Targets(withChildren)) if (p.SelfAlive) return true; return false; }
         public void Play() => Play(true);
@@ -289,8 +265,6 @@ namespace UnityEngine
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting) { foreach (var p in Targets(withChildren)) { p.Own(); p.m_Playing = false; p.m_Paused = false; } }
         public void Pause(bool withChildren = true) { foreach (var p in Targets(withChildren)) { p.Own(); if (p.m_Playing) p.m_Paused = true; } }
         public void Clear(bool withChildren = true) { }
-        public void Simulate(float t, bool withChildren = true, bool restart = true) { }
-        public void Emit(int count) { }
 
         public struct MainModule
         {
@@ -299,22 +273,14 @@ namespace UnityEngine
             public float duration { get => s.m_Duration; set => s.m_Duration = value; }
             public bool loop { get => s.m_Loop; set => s.m_Loop = value; }
             public bool playOnAwake { get => s.m_PlayOnAwake; set => s.m_PlayOnAwake = value; }
-            public float simulationSpeed { get => s.m_SimSpeed; set => s.m_SimSpeed = value; }
             public MinMaxCurve startDelay { get => s.m_StartDelay; set => s.m_StartDelay = value; }
             public float startDelayMultiplier { get => s.m_StartDelay.Mult; set => s.m_StartDelay.Mult = value; }
             public MinMaxCurve startLifetime { get => s.m_StartLifetime; set => s.m_StartLifetime = value; }
             public float startLifetimeMultiplier { get => s.m_StartLifetime.Mult; set => s.m_StartLifetime.Mult = value; }
-            public MinMaxCurve startSpeed { get => s.m_StartSpeed; set => s.m_StartSpeed = value; }
             public float startSpeedMultiplier { get => s.m_StartSpeed.Mult; set => s.m_StartSpeed.Mult = value; }
-            public MinMaxCurve startSize { get => s.m_StartSize; set => s.m_StartSize = value; }
             public float startSizeMultiplier { get => s.m_StartSize.Mult; set => s.m_StartSize.Mult = value; }
-            public MinMaxCurve startRotation { get => s.m_StartRotation; set => s.m_StartRotation = value; }
-            public MinMaxGradient startColor { get => s.m_StartColor; set => s.m_StartColor = value; }
-            public MinMaxCurve gravityModifier { get => s.m_Gravity; set => s.m_Gravity = value; }
             public float gravityModifierMultiplier { get => s.m_Gravity.Mult; set => s.m_Gravity.Mult = value; }
             public ParticleSystemScalingMode scalingMode { get => s.m_Scaling; set => s.m_Scaling = value; }
-            public ParticleSystemSimulationSpace simulationSpace { get => s.m_Space; set => s.m_Space = value; }
-            public int maxParticles { get => s.m_MaxParticles; set => s.m_MaxParticles = value; }
         }
     }
 }

@@ -87,7 +87,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new FinishedOperation();
-        public static void UnloadAsset(Object asset) { }
     }
 
     internal class FinishedOperation : AsyncOperation

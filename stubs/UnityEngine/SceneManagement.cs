@@ -5,8 +5,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string sceneName;
         public string name { get { return sceneName ?? ""; } }
-        public bool IsValid() { return !string.IsNullOrEmpty(sceneName); }
-        public bool isLoaded { get { return IsValid(); } }
     }
 
     public static class SceneManager
