@@ -1,7 +1,6 @@
 // AR stage placement (J14) and AR test-actor placement (J15): worlds built as the AR scenes hold them, driven through Update with pointer/touch input.
 using System;
 using System.IO;
-using System.Reflection;
 using GoogleARCore;
 using UnityEngine;
 using Xunit;
@@ -14,8 +13,6 @@ public class ARTests : GameTest
 
     public ARTests()
     {
-        // GameUtil keeps the data folder of the first file access; each test has its own.
-        typeof(GameUtil).GetField("s_strFilePath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         ActorManager.Clear();
         StringManager.InitManager();
     }

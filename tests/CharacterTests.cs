@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
@@ -18,8 +17,6 @@ public static class ToyWorld
         ActorManager.Clear();
         BradevioGameManager.g_eMode = mode;
         ARController_Toy_Base.ms_bFirstNaverPosition = false;
-        // The save folder is taken once per run; each test has its own.
-        typeof(GameUtil).GetField("s_strFilePath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
         GameObject cam = new GameObject("Main Camera");
         cam.AddComponent<Camera>();
         cam.transform.position = new Vector3(0, 10, 0);

@@ -24,8 +24,7 @@ public class DeviceTests : GameTest
 
     static GameObject Node(string name, Transform parent, params Type[] comps)
     {
-        GameObject go = new GameObject(name);
-        if (parent != null) go.transform.parent = parent;
+        GameObject go = Host.Scenes.Node(name, parent);
         foreach (Type t in comps) go.AddComponent(t);
         return go;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,9 @@ public abstract class GameTest : IDisposable
         PlayerLoop.Reset();
         StringManager.g_eCurrLanguage = SystemLanguage.Unknown;
         ServiceManager.ms_iLanguageEnable = 0;
+        ServiceManager.ms_bCDNLoaded = false;
+        // GameUtil keeps the data folder of its first file access; each test has its own.
+        typeof(GameUtil).GetField("s_strFilePath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
     }
 
     protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;

@@ -19,7 +19,6 @@ public class MainMenuTests : GameTest
         Console.SetOut(TextWriter.Synchronized(m_log));
         Environment.SetEnvironmentVariable("STUB_SERVER_URL", m_server.Start());
         RecvGlobalData.Instance.Clear();
-        ServiceManager.ms_bCDNLoaded = false;
         Host.Scenes.Register();
         foreach (string scene in new[] { "Demo01", "Demo02", "World_Toy_AOS2" })
             PlayerLoop.RegisterScene(scene, () => new GameObject("Stage"));

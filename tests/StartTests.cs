@@ -25,7 +25,6 @@ public class StartTests : GameTest
         m_server = new Server.GameServer(m_strWww);
         m_strBase = m_server.Start();
         Environment.SetEnvironmentVariable("STUB_SERVER_URL", m_strBase);
-        ServiceManager.ms_bCDNLoaded = false;
         Social.StandInRefuse = false;
         Console.SetOut(m_log);
         Host.Scenes.Register();
@@ -37,7 +36,6 @@ public class StartTests : GameTest
         Console.SetOut(m_out);
         m_server.Stop();
         Environment.SetEnvironmentVariable("STUB_SERVER_URL", null);
-        ServiceManager.ms_bCDNLoaded = false;
         Directory.Delete(m_strWww, true);
     }
 
