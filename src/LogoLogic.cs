@@ -65,6 +65,7 @@ public class LogoLogic : MonoBehaviour
         SingletonMonoDontDestroy<ServiceManager>.Instance.LoadCDNInfo();
         while (!ServiceManager.ms_bCDNLoaded && !ServiceManager.LoadCDNString()) yield return null;
         if (ServiceManager.ms_iOpen == 0) yield break;
+        StringManager.InitManager();
 
         SingletonMonoDontDestroy<SoundManager>.Instance.PlayBGM("bgm01", true);		// 아가야배경음악 재생
 

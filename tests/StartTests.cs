@@ -141,9 +141,26 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void KoreanFirstRunWaitsForPolicyConsentBeforePatching()
+    public void KoreanFirstRunFallsBackToEnglishOutsideServerMask_ElseWaitsForPolicyConsent()
     {
+        // Settings enabling English only: the start saves English, asks no consent and loads the English voices.
         Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", "Korean");
+        string info = Path.Combine(m_strWww, "info/info_android_noar3.xml");
+        string xml = File.ReadAllText(info);
+        File.WriteAllText(info, xml.Replace("lang=\"3\"", "lang=\"1\""));
+        Start();
+        Assert.True(Run(() => ActiveScene == "MainMenu" || UnityEngine.Object.FindObjectOfType<Panel_Policy>() != null));
+        Assert.Equal("MainMenu", ActiveScene);
+        Assert.Equal((int)SystemLanguage.English, PlayerPrefs.GetInt(StringManager.REG_LANGUAGE_KEY));
+        Assert.Equal("Toy House", StringManager.GetString(20100001));
+        Assert.True(AssetBundleManager.m_LoadedAssetBundles.ContainsKey("english_cmd"));
+
+        // A new install against settings enabling Korean.
+        File.WriteAllText(info, xml);
+        PlayerLoop.Reset();
+        File.Delete(Path.Combine(DataDir, "prefs.txt"));
+        ServiceManager.ms_bCDNLoaded = false;
+        Host.Scenes.Register();
         Start();
         Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<Panel_Policy>() != null));
         Panel_Policy policy = UnityEngine.Object.FindObjectOfType<Panel_Policy>();
