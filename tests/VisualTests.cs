@@ -212,11 +212,17 @@ public class VisualTests : GameTest
     }
 
     // ---- J21: effects and small visuals ----
-    static GameObject Fx(string name, bool loop, bool onlyDeactivate) => BuildTemplate(() =>
+    // Particles end 1.3 s after the effect is made (childLifetime: a child system ending at 1 s + childLifetime).
+    static GameObject Fx(string name, bool loop, bool onlyDeactivate, float childLifetime = 0f) => BuildTemplate(() =>
     {
         var t = new GameObject(name);
         var ps = t.AddComponent<ParticleSystem>().main;
-        ps.loop = loop; ps.duration = 1f; ps.startLifetime = 0.5f;
+        ps.loop = loop; ps.duration = 1f; ps.startLifetime = 0.3f;
+        if (childLifetime > 0f)
+        {
+            var child = Obj("Child", Vector3.zero, t.transform).AddComponent<ParticleSystem>().main;
+            child.loop = false; child.duration = 1f; child.startLifetime = childLifetime;
+        }
         t.AddComponent<AutoDestructShuriken>().OnlyDeactivate = onlyDeactivate;
         return t;
     });
@@ -229,22 +235,27 @@ public class VisualTests : GameTest
         Build(() =>
         {
             fx = new GameObject("GlobalFXManager").AddComponent<GlobalFXManager>();
-            fx.m_listFX = new System.Collections.Generic.List<GameObject> { Fx("Spark", false, false), null, Fx("Glow", false, true), Fx("Rain", true, false) };
+            fx.m_listFX = new System.Collections.Generic.List<GameObject> { Fx("Spark", false, false), null, Fx("Glow", false, true), Fx("Rain", true, false), Fx("Burst", false, false, 0.6f) };
             hand = Obj("Hand", new Vector3(0, 2, 0)).transform;
         });
         GlobalConstant.g_fPlaceScale = 2f;
         fx.PlayFX_Pos(0, new Vector3(1, 2, 3));
         fx.PlayFX_Attach(2, hand);
         fx.PlayFX_PosRot(3, Vector3.zero, Quaternion.identity);
-        foreach (int i in new[] { -1, 1, 4 }) fx.PlayFX_Pos(i, Vector3.zero);
-        Assert.Equal(3, Object.FindObjectsOfType<AutoDestructShuriken>().Length);
+        fx.PlayFX_Pos(4, Vector3.zero);
+        foreach (int i in new[] { -1, 1, 5 }) fx.PlayFX_Pos(i, Vector3.zero);
+        Assert.Equal(4, Object.FindObjectsOfType<AutoDestructShuriken>().Length);
 
         GameObject spark = GameObject.Find("Spark(Clone)"), glow = GameObject.Find("Glow(Clone)");
         Near(spark.transform.position, new Vector3(1, 2, 3)); Near(spark.transform.localScale, Vector3.one * 2f);
         Assert.Equal(ParticleSystemScalingMode.Hierarchy, spark.GetComponent<ParticleSystem>().main.scalingMode);
         Assert.Same(hand, glow.transform.parent); Near(glow.transform.position, hand.position);
-        RunFor(2.1f);
-        Assert.True(spark == null && !glow.activeSelf && GameObject.Find("Rain(Clone)") != null);
+        // Checked twice a second: gone at the first check after the particles (and a child's) end.
+        GameObject multi = GameObject.Find("Burst(Clone)");
+        RunFor(1.6f);
+        Assert.True(spark == null && !glow.activeSelf && multi != null);
+        RunFor(0.5f);
+        Assert.True(multi == null && GameObject.Find("Rain(Clone)") != null);
 
         var burst = new GameObject("Burst").transform;
         var core = Obj("Core", new Vector3(1, 0, 0), burst).AddComponent<ParticleSystem>();

@@ -58,7 +58,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) { return PlayerLoop.FindAll(type, false).ToArray(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return PlayerLoop.FindAll(typeof(T), false).ConvertAll(o => (T)o).ToArray(); }
 
-        // Deep copy of a GameObject hierarchy; references into the copied hierarchy are re-pointed to the copies.
+        // Deep copy of a GameObject hierarchy ([NonSerialized] fields are not copied); references into the copied hierarchy are re-pointed to the copies.
         static Object Clone(Object original, Transform parent, bool setWorld, Vector3 pos, Quaternion rot)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(dst, MapValue(f.GetValue(src), map));
+                    if (!typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsNotSerialized) f.SetValue(dst, MapValue(f.GetValue(src), map));
         }
 
         static object MapValue(object v, Dictionary<object, object> map)

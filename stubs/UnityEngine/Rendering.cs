@@ -227,19 +227,17 @@ namespace UnityEngine
         internal MinMaxCurve m_StartDelay = 0f, m_StartLifetime = 5f, m_StartSpeed = 5f, m_StartSize = 1f, m_Gravity = 0f;
         internal ParticleSystemScalingMode m_Scaling = ParticleSystemScalingMode.Local;
 
-        // Play state; a copy (or a new system) plays from its first query when playOnAwake is set.
-        int m_Owner;
-        bool m_Playing, m_Paused;
-        float m_Start;
+        // Play state, which Instantiate does not copy: with playOnAwake set, a new system (or a copy) plays from its own creation.
+        [NonSerialized] bool m_Awoken, m_Playing, m_Paused;
+        [NonSerialized] float m_Start = Time.time;
 
         public MainModule main => new MainModule(this);
 
         void Own()
         {
-            int me = RuntimeHelpers.GetHashCode(this);
-            if (m_Owner == me) return;
-            m_Owner = me;
-            m_Playing = m_PlayOnAwake; m_Paused = false; m_Start = Time.time;
+            if (m_Awoken) return;
+            m_Awoken = true;
+            m_Playing = m_PlayOnAwake;
         }
 
         bool SelfAlive
