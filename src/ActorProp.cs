@@ -507,7 +507,9 @@ public class ActorProp : MonoBehaviour
                 {
                     if (m_kStateTimer.GetElapsedTime() > 1f)
                     {
-                        if (WayPointPath != null)
+                        // A route with somewhere to go from its nearest point is run; else the prop plays in place.
+                        PropWayPoint kNearest = WayPointPath != null ? WayPointPath.FindNeareastPoint(transform.position) : null;
+                        if (kNearest != null && WayPointPath.GetNextPoint(kNearest, kNearest.reverse) != null)
                         {
                             PlayState(PROPSTATE.STATE_PATH_MOVE);
                         }
@@ -606,6 +608,7 @@ public class ActorProp : MonoBehaviour
         }
 
         DoPlayAniState();
+        bool bOldKinematic = GetRigidKinematic();
         SetRigidKinematic(true);
 
         yield return null;
@@ -630,6 +633,7 @@ public class ActorProp : MonoBehaviour
             }
         }
 
+        SetRigidKinematic(bOldKinematic);
         EndPlayAniState();
         PlayState(PROPSTATE.STATE_IDLE);
     }

@@ -117,6 +117,7 @@ public class PropTests : GameTest
                 p.AddComponent<PropWayPoint>().stayTime = i == 1 ? 1f : 0f;
             }
             PlayerLoop.SetField(g.AddComponent<ActorProp>(), "WayPointPath", path.AddComponent<PropWayPointPath>());
+            g.GetComponent<Rigidbody>().isKinematic = false;
         });
         Actor rider = ToyWorld.Actor(toy, 1, new Vector3(0.3f, 0.3f, 0));
         Assert.True(PlayerLoop.RunUntil(() => prop.GetCurState() == PROPSTATE.STATE_PATH_MOVE, 2f));
@@ -129,6 +130,15 @@ public class PropTests : GameTest
         PlayerLoop.Frame();
         Assert.Equal(PROPSTATE.STATE_IDLE, prop.GetCurState());
         Assert.False(ToyWorld.Playing(prop, "play"));
+        Assert.False(prop.GetComponent<Rigidbody>().isKinematic);
+
+        // At the route's end with the rider still on: it plays in place, its sound started once.
+        AudioSource sound = ToyWorld.Sources(prop)[0];
+        int starts = 0;
+        bool was = false;
+        PlayerLoop.RunUntil(() => { if (sound.isPlaying && !was) starts++; was = sound.isPlaying; return false; }, 2.5f);
+        Assert.Equal(1, starts);
+        Assert.Equal(PROPSTATE.STATE_PLAY, prop.GetCurState());
     }
 
     [Fact]
