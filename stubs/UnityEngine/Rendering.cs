@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: materials, shaders, renderers, meshes, textures and particle systems that keep their values and draw nothing.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine.Rendering
 {
@@ -84,7 +83,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] m_Shared = new Material[0];
-        int m_InstanceOwner;
+        [NonSerialized] bool m_Instanced; // not copied by Instantiate: a copy shares until its own first access
 
         public bool enabled { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
@@ -94,13 +93,13 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get => m_Shared.Length > 0 ? m_Shared[0] : null;
-            set { var a = (Material[])m_Shared.Clone(); if (a.Length == 0) a = new Material[1]; a[0] = value; m_Shared = a; m_InstanceOwner = 0; }
+            set { var a = (Material[])m_Shared.Clone(); if (a.Length == 0) a = new Material[1]; a[0] = value; m_Shared = a; m_Instanced = false; }
         }
 
         public Material[] sharedMaterials
         {
             get => (Material[])m_Shared.Clone();
-            set { m_Shared = value != null ? (Material[])value.Clone() : new Material[0]; m_InstanceOwner = 0; }
+            set { m_Shared = value != null ? (Material[])value.Clone() : new Material[0]; m_Instanced = false; }
         }
 
         // The first access gives this renderer its own copies, as the engine does.
@@ -108,24 +107,23 @@ namespace UnityEngine
         {
             get
             {
-                int me = RuntimeHelpers.GetHashCode(this);
-                if (m_InstanceOwner != me)
+                if (!m_Instanced)
                 {
                     var a = new Material[m_Shared.Length];
                     for (int i = 0; i < a.Length; i++)
                         if (m_Shared[i] != null) a[i] = new Material(m_Shared[i]) { name = m_Shared[i].name + " (Instance)" };
                     m_Shared = a;
-                    m_InstanceOwner = me;
+                    m_Instanced = true;
                 }
                 return (Material[])m_Shared.Clone();
             }
-            set { sharedMaterials = value; m_InstanceOwner = RuntimeHelpers.GetHashCode(this); }
+            set { sharedMaterials = value; m_Instanced = true; }
         }
 
         public Material material
         {
             get { var a = materials; return a.Length > 0 ? a[0] : null; }
-            set { sharedMaterial = value; m_InstanceOwner = RuntimeHelpers.GetHashCode(this); }
+            set { sharedMaterial = value; m_Instanced = true; }
         }
     }
 
@@ -161,24 +159,23 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         Mesh m_Mesh;
-        int m_Owner;
+        [NonSerialized] bool m_Owned; // not copied by Instantiate
 
         // The first access gives this filter its own mesh.
         public Mesh mesh
         {
             get
             {
-                int me = RuntimeHelpers.GetHashCode(this);
-                if (m_Owner != me)
+                if (!m_Owned)
                 {
                     var src = m_Mesh;
                     m_Mesh = new Mesh { name = src != null ? src.name + " Instance" : "Mesh" };
                     if (src != null) { m_Mesh.vertices = src.vertices; m_Mesh.normals = src.normals; m_Mesh.uv = src.uv; m_Mesh.colors = src.colors; m_Mesh.triangles = src.triangles; m_Mesh.bounds = src.bounds; }
-                    m_Owner = me;
+                    m_Owned = true;
                 }
                 return m_Mesh;
             }
-            set { m_Mesh = value; m_Owner = RuntimeHelpers.GetHashCode(this); }
+            set { m_Mesh = value; m_Owned = true; }
         }
     }
 
