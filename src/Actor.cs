@@ -1485,7 +1485,7 @@ public partial class Actor : Obstacle, IActorAvoider
                 Quaternion newRot = Quaternion.LookRotation(m_vModelRot);
                 Quaternion xAxisRot = Quaternion.Euler(m_actorProp.OnActorXAngle, 0, 0);
                 transform.rotation = newRot * xAxisRot;
-                m_rigidBody.isKinematic = true;
+                SetRigidKinematic(true);
                 RotateEditorModeOff();
             }
             if (m_actorProp.PropType == ActorPropType.Prop_Attach)
@@ -1595,7 +1595,7 @@ public partial class Actor : Obstacle, IActorAvoider
             vNormal.y = 0;
             vNormal.Normalize();
             SetModelRotate(vNormal, true);
-            m_rigidBody.isKinematic = false;
+            SetRigidKinematic(false);
             ShowShadow(true);
             if (transform.parent != m_originParent)
             {

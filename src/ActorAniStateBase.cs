@@ -61,10 +61,10 @@ public class ActorAniStateBase
     public AnimationClip DoAnimationLegacy(eActorAnimationDefine eMotion, float fSpeed = 1.0f, bool bImm = false)
     {
         // Repeat requests with the same motion and speed are ignored unless bImm is set. This lets
-        // callers request a clip every frame without restarting it.
+        // callers request a clip every frame without restarting it; a speed of 0 counts as 1.
         if (false == bImm &&
             _eCurMotion == eMotion &&
-            _fMotionSpeed == fSpeed)
+            _fMotionSpeed == (0.0f == fSpeed ? 1.0f : fSpeed))
         {
             return null;
         }
@@ -104,7 +104,7 @@ public class ActorAniStateBase
             // Compares by clip, not motion, and leaves _eCurMotion unchanged.
             if (false == bImm &&
             _kCurClip == kClip &&
-            _fMotionSpeed == fSpeed )
+            _fMotionSpeed == (0.0f == fSpeed ? 1.0f : fSpeed) )
             {
                 return null;
             }

@@ -32,13 +32,14 @@ public class ActorManager
 			g_mapActor.Add (kActor.ActorIndex, kActor);
 	}
 	/// <summary>
-	/// Removes by index from the map, so deleting a duplicate also drops the map entry of the first
-	/// actor holding that index.
+	/// Removes the map entry only when it is this actor, so deleting a duplicate keeps the entry of
+	/// the first actor holding that index.
 	/// </summary>
 	public static void DelActor(Actor kActor)
 	{
 		g_listActor.Remove (kActor);
-		g_mapActor.Remove (kActor.ActorIndex);
+		if (GetActor(kActor.ActorIndex) == kActor)
+			g_mapActor.Remove (kActor.ActorIndex);
 	}
 	public static void AddActorProp(ActorProp kProp)
 	{

@@ -71,7 +71,7 @@ public class ActorPropAniStateBase
     {
         // The same motion at the same speed is not restarted unless bImm is set; this returns null
         // in that case as well as on failure.
-        if (bImm == false && _eCurMotion == eMotion && _fMotionSpeed == fSpeed)
+        if (bImm == false && _eCurMotion == eMotion && _fMotionSpeed == (fSpeed == 0.0f ? 1.0f : fSpeed))
             return null;
 
         // The motion is recorded before the clip lookup, so it stays set even when no clip of that
@@ -102,7 +102,7 @@ public class ActorPropAniStateBase
 
             // Compares clips, not names, so two names resolving to the same clip count as the same
             // motion.
-            if (bImm == false && _kCurClip == kClip && _fMotionSpeed == fSpeed)
+            if (bImm == false && _kCurClip == kClip && _fMotionSpeed == (fSpeed == 0.0f ? 1.0f : fSpeed))
                 return null;
 
             if (kClip == null)

@@ -18,7 +18,7 @@ public class AnimationEventCallbackProp : MonoBehaviour
 
     void Start()
     {
-        if (m_kUnit == null)
+        if (m_kUnit == null && transform.parent != null)
         {
             // Retried in Start in case the parent's ActorProp is added after Awake.
             m_kUnit = transform.parent.GetComponent<ActorProp>();

@@ -145,8 +145,8 @@ public class BundleManager : BaseLoader
 		{
 			// The request finished without any problem.
 		case HTTPRequestStates.Finished:
-			// The callback fires only on a successful response; every failure state only logs and
-			// the caller is never told.
+			// The callback fires only on a successful response; a failure asks through the
+			// internet popup below.
 			if(resp.IsSuccess)
 			{// Everything went fine!
 				if(m_funcCallback != null)
@@ -182,6 +182,10 @@ public class BundleManager : BaseLoader
 			DebugLog.Log("Processing the request Timed Out!");
 			break;
 		}
+
+		// On any failure the internet popup asks, and its OK requests the info again.
+		if (req.State != HTTPRequestStates.Finished || !resp.IsSuccess)
+			WindowManager.OpenDialogPopup_Internet(() => LoadInfo(m_funcCallback));
 	}
 	#endregion
 }

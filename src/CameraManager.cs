@@ -112,9 +112,12 @@ public class CameraManager : SingletonMono<CameraManager> {
 				}
 			}
 			break;
-		// Unlike Follow, this case has no null check on m_kTarget, and it takes yaw from the
-		// forward vector through GameUtil.CalcYawDeg2 rather than from Euler angles.
+		// Like Follow, this case returns without a target, and it takes yaw from the forward
+		// vector through GameUtil.CalcYawDeg2 rather than from Euler angles.
 		case CameraType.Follow2:
+			if ( m_kTarget == null ) {
+				return;
+			}
 			m_cameraWoker = m_cameraWoker_Follow;
 			m_cameraWoker.Init( Camera.main.transform );
 

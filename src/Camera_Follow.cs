@@ -54,8 +54,8 @@ public class Camera_Follow : CameraBase
         while (elapsedTime < duration)
         {
             elapsedTime += Time.deltaTime;
-            m_fYaw = Mathf.Lerp(startYaw, fYaw, elapsedTime / duration);
-            m_fPitch = Mathf.Lerp(startPitch, fPitch, elapsedTime / duration);
+            m_fYaw = Mathf.LerpAngle(startYaw, fYaw, elapsedTime / duration);
+            m_fPitch = Mathf.LerpAngle(startPitch, fPitch, elapsedTime / duration);
             m_fZoom = Mathf.Lerp(startZoom, fZoom, elapsedTime / duration);
             yield return null;
         }

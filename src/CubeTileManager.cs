@@ -103,8 +103,8 @@ public class CubeTileManager : SingletonMono<CubeTileManager>
         kSrc.SetDestIndexAndPosition(iDestIndex);
         kDest.SetDestIndexAndPosition(iSrcIndex);
         // 로직만 변경
-        m_listLogicTile[iSrcIndex].SetNowTileIndex(iDestIndex);
-        m_listLogicTile[iDestIndex].SetNowTileIndex(iSrcIndex);
+        m_listLogicTile[iSrcIndex].SetNowTileIndex(kDest.GetTileIndex());
+        m_listLogicTile[iDestIndex].SetNowTileIndex(kSrc.GetTileIndex());
     }
 
     //--------------------------------------------------------------------------

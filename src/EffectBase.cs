@@ -245,6 +245,7 @@ public class EffectBase : MonoBehaviour
 
     void OnDestroy()
     {
+        Destroy(m_material);
         m_baseObject = null;
     }
 

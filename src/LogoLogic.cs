@@ -225,11 +225,6 @@ public class LogoLogic : MonoBehaviour
             return;
         }
 
-        if (Social.localUser != null)
-        {
-            Social.localUser.Authenticate(Google_AuthenticateHandler2);
-        }
-
         if (null != m_trLogining)
         {
             if( false == m_trLogining.gameObject.activeSelf )
@@ -238,7 +233,13 @@ public class LogoLogic : MonoBehaviour
             }
         }
 
+        // Set before Authenticate, whose callback may run before it returns.
         m_bLogining = true;
+
+        if (Social.localUser != null)
+        {
+            Social.localUser.Authenticate(Google_AuthenticateHandler2);
+        }
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using System.Collections;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
+using Firebase.Extensions;
 
 /// <summary>
 /// Main menu entry: sets the screen timeout, sends the game server login, and signs into Firebase
@@ -36,7 +37,7 @@ public class MainMenuLogic : MonoBehaviour
 
                     // The ID token can arrive late, so this polls every 0.1 s until it is
                     // non-empty; if it never arrives, the loop never ends.
-                    if ( idToken == null )
+                    if ( string.IsNullOrEmpty(idToken) )
                     {
                         yield return new WaitForSeconds(0.1f);
 
@@ -56,9 +57,9 @@ public class MainMenuLogic : MonoBehaviour
 
                     Firebase.Auth.FirebaseAuth auth = Firebase.Auth.FirebaseAuth.DefaultInstance;
                     Firebase.Auth.Credential credential = Firebase.Auth.GoogleAuthProvider.GetCredential(idToken, null);
-                    // ContinueWith may run off the main thread; it only sets a flag, and only when
+                    // The continuation runs on the main thread; it only sets a flag, and only when
                     // the task succeeded.
-                    auth.SignInWithCredentialAsync(credential).ContinueWith((task) =>
+                    auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread((task) =>
                     {
                         if (!task.IsCanceled && !task.IsFaulted && task.IsCompleted)
                         {

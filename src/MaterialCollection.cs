@@ -93,8 +93,14 @@ public class MaterialCollection : MonoBehaviour
 
                 m_listRevertValue.Add(revertMat);
                 m_listMaterial.Add(sharedMat);
-                ar[i].material = sharedMat;
+                materials[j] = sharedMat;
             }
+            // Every slot takes its shared material; a single one (a particle renderer's main
+            // material) is set alone so any other slot is kept.
+            if (materials.Length == 1)
+                ar[i].material = materials[0];
+            else
+                ar[i].materials = materials;
         }
     }
 

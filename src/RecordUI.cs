@@ -130,6 +130,11 @@ public class RecordUI : SingletonMono<RecordUI> {
 	void RecordError()
 	{
 		m_bRecordTry = false;
+		// The start failed before recording, so StopRecordUI leaves the label as it is.
+		if (FirstLabelSet)
+			m_labelOutput.text = StringManager.GetString(20200009); // Ready
+		else
+			m_labelOutput.text = string.Empty;
 		StopRecordUI();
 	}
 	

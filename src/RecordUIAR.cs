@@ -5,7 +5,7 @@ using System;
 /// Same record flow as RecordUI, but it also slides the panel away and hides the character menu
 /// while recording, and restores them when the ready pause ends.
 /// </summary>
-public class RecordUIAR : SingletonMono<RecordUI> {
+public class RecordUIAR : SingletonMono<RecordUIAR> {
 	
 	private bool m_bRecordReady = true;
 	private bool m_bRecordTry;
@@ -169,6 +169,11 @@ public class RecordUIAR : SingletonMono<RecordUI> {
 	void RecordError()
 	{
 		m_bRecordTry = false;
+		// The start failed before recording, so StopRecordUI leaves the label as it is.
+		if (FirstLabelSet)
+			m_labelOutput.text = StringManager.GetString(20200009); // Ready
+		else
+			m_labelOutput.text = string.Empty;
 		StopRecordUI();
 	}
 	

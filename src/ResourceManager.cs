@@ -13,12 +13,13 @@ public class ResourceManager
 		Object resource = null;
 
 		// 리소스 사전에 등록된 데이터가 아니라면 메모리에 올린다
-		if (resourceMap.TryGetValue(path, out resource) == false)
+		// An entry of another type under the same path is loaded again as T and replaced.
+		if (resourceMap.TryGetValue(path, out resource) == false || !(resource is T))
 		{
 			// A failed load is not cached here, so each later call tries again.
 			resource = Resources.Load(path, typeof(T));
 			if( resource != null ) {
-				resourceMap.Add(path, resource);
+				resourceMap[path] = resource;
 			}
 		}
 
@@ -31,12 +32,12 @@ public class ResourceManager
 		Object resource = null;
 
 		// 리소스 사전에 등록된 데이터가 아니라면 메모리에 올린다
-		if (resourceMap.TryGetValue(path, out resource) == false)
+		if (resourceMap.TryGetValue(path, out resource) == false || (resource != null && !(resource is T)))
 		{
 			// This overload caches even a null result, so after a miss the path stays missing
 			// until Clear.
 			resource = Resources.Load<T>(path);
-			resourceMap.Add(path, resource);
+			resourceMap[path] = resource;
 		}
 		return resource as T;
 	}

@@ -441,7 +441,7 @@ public class ServiceManager : SingletonMonoDontDestroy<ServiceManager>
                 URLDefine.g_bEncoding = System.Convert.ToInt32(attr["encode"].Value) > 0;
                 WebPacketModule.ms_useCompress = System.Convert.ToInt32(attr["compress"].Value) > 0;
 
-                Singleton<RecvGlobalData>.Instance.m_fMaxPreview = System.Convert.ToSingle(attr["preview"].Value);
+                Singleton<RecvGlobalData>.Instance.m_fMaxPreview = System.Convert.ToSingle(attr["preview"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
                 ms_iDebugInfoLevel = System.Convert.ToInt32(attr["debuginfo"].Value);
                 // Any debuginfo level above 0 shows the FPS and memory counters.

@@ -4,6 +4,7 @@ using System.Collections;
 
 using GooglePlayGames;
 using UnityEngine.SocialPlatforms;
+using Firebase.Extensions;
 
 /// <summary>
 /// 환경설정 창
@@ -309,13 +310,13 @@ public class SettingWindow : MonoBehaviour
         }
         else
         {                                                
+            // Set before Authenticate, whose callback may run before it returns; it is cleared
+            // only in Google_AuthenticateHandler on failure or in the Firebase continuation.
+            m_bLogining = true;            
             if(Social.localUser != null)
             {
                 Social.localUser.Authenticate(Google_AuthenticateHandler);
             }
-            // Set after Authenticate is called; it is cleared only in Google_AuthenticateHandler
-            // on failure or in the Firebase continuation.
-            m_bLogining = true;            
         }
     }
 
@@ -356,7 +357,7 @@ public class SettingWindow : MonoBehaviour
             string idToken = PlayGamesPlatform.Instance.GetIdToken();
             // The id token may not be ready right after authentication, so it is polled every 0.1
             // s with no limit until non-empty.
-            if(idToken == null)
+            if(string.IsNullOrEmpty(idToken))
             {
                 yield return new WaitForSeconds(0.1f);
                 while (true)
@@ -372,9 +373,9 @@ public class SettingWindow : MonoBehaviour
             }
             Firebase.Auth.Credential credential =
                 Firebase.Auth.GoogleAuthProvider.GetCredential(idToken, null);
-            // The continuation may run off the main thread, yet it touches Unity objects and the
-            // shared flags.
-            auth.SignInWithCredentialAsync(credential).ContinueWith(task => 
+            // The continuation runs on the main thread, as it touches Unity objects and the shared
+            // flags.
+            auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task => 
             {
                 if (task.IsCanceled || task.IsFaulted)
                 {

@@ -75,7 +75,7 @@ public abstract class SingletonMono<T> : MonoBehaviour where T : MonoBehaviour
   /// </summary>
   protected virtual void OnDestroy()
   {
-      if (_instance != this) {
+      if (_instance == this) {
           _instance = null;
       }
   }

@@ -98,7 +98,7 @@ public abstract class SingletonMonoDontDestroy<T> : MonoBehaviour where T : Mono
     /// </summary>
     protected virtual void OnDestroy()
     {
-        if (_instance != this) {
+        if (_instance == this) {
             _instance = null;
         }
     }

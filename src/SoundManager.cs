@@ -209,7 +209,7 @@ public class SoundManager : SingletonMonoDontDestroy<SoundManager>
 		if( bFade == false || m_kBGMSource == null )
 		{
 			LoadBGM( fileName, m_fBGMVolume, bLocal );
-			if( m_BGMClip != null 
+			if( m_strCurBGMName != null 
 				&& m_kBGMSource != null )
 			{
 				m_kBGMSource.Play();			
@@ -233,7 +233,7 @@ public class SoundManager : SingletonMonoDontDestroy<SoundManager>
 		if( bFade == false || m_kBGMSource == null )
 		{
 			LoadBGM( fileName, m_fBGMVolume, bLocal );
-			if( m_BGMClip != null 
+			if( m_strCurBGMName != null 
 				&& m_kBGMSource != null )
 			{
 				m_kBGMSource.Play();			
@@ -244,7 +244,8 @@ public class SoundManager : SingletonMonoDontDestroy<SoundManager>
 			m_strNextBGMName = fileName;
 			m_bNextBGMIsLocal = bLocal;
 		}
-		return true;
+		// False when the track failed to load; LoadBGM has cleared the name.
+		return m_strCurBGMName != null;
 	}
 
 	public void BGMReplay()

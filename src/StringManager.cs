@@ -130,6 +130,7 @@ public class StringManager
 				iLanguageVal = (int)eVoiceLocation.English;
                 PlayerPrefs.SetInt(REG_LANGUAGE_KEY, (int)SystemLanguage.English);
             }
+            iLanguageEnableBinary = 0x01 << iLanguageVal;
         }
 
         //언어코드는 파일명에 포함되기때문에 소문자화

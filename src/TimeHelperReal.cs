@@ -54,8 +54,11 @@ public class TimeHelperReal : TimeHelperBase
 
     public float GetElapsedTime()
     {
-		// There is no stopped branch, so the value keeps rising during a pause until Resume moves
-		// the start.
+		// While stopped, the time reached at the stop is returned.
+		if (m_bStop == true) {
+			return m_fStopTick - m_fStartTick + m_fAddTick;
+		}
+
 		return Time.realtimeSinceStartup - m_fStartTick + m_fAddTick;
 	}
 	

@@ -149,9 +149,9 @@ public class TopMenu : SingletonMono<TopMenu>
                     SingletonMono<RecordUI>.Instance.OnRecordButtonClick();
                     m_bKeepMainMenu = true;
                 }
-                else if (SingletonMono<RecordUI>.Instance != null)
+                else if (SingletonMono<RecordUIAR>.Instance != null)
                 {
-                    SingletonMono<RecordUI>.Instance.OnRecordButtonClick();
+                    SingletonMono<RecordUIAR>.Instance.OnRecordButtonClick();
                     m_bKeepMainMenu = true;
                 }
                 else

@@ -171,6 +171,7 @@ public class ToyRoot : MonoBehaviour
 			if( m_kFXAnimation != null )
 			{
 				m_kModel.gameObject.SetActive(false);
+				m_bAniFinish = false;
 				m_kFXAnimation.Play();
 			}
             GameUtil.ParticleScaleTransform(m_kFX, GlobalConstant.g_fPlaceScale);

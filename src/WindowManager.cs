@@ -78,6 +78,8 @@ public class WindowManager : SingletonMonoDontDestroy<WindowManager>
 		{
 			m_kDialoguePopup = null;
 		}
+		// Reset even when the dialog was already destroyed with its scene.
+		m_eLastDialoguePopupType = ePopupType.Popup_None;
 		if (m_kPolicyPopup != null)
 		{
 			m_kPolicyPopup = null;

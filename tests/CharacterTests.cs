@@ -188,6 +188,12 @@ public class CharacterTests : GameTest
         Assert.True(PlayerLoop.RunUntil(() => ToyWorld.Playing(actor, "drop"), 1f));
         Assert.True(PlayerLoop.RunUntil(() => actor.GetCurState() == UNITSTATE.STATE_IDLE, 1f));
         Assert.False(body.isKinematic);
+
+        // Placed again: the FX plays once more and the model shows when it ends.
+        toy.FXPlay();
+        Transform model = toy.transform.Find("Model");
+        Assert.False(model.gameObject.activeSelf);
+        Assert.True(PlayerLoop.RunUntil(() => model.gameObject.activeSelf, 1f));
     }
 
     [Fact]
@@ -333,6 +339,11 @@ public class CharacterTests : GameTest
         Assert.Equal(-1, ARController.ms_iChoiseActor);
         PlayerLoop.RunFor(0.3f);
         Assert.Equal(100f, panel.transform.localPosition.x, 2);
+
+        // A clip asked for every frame at speed 0 (played at 1x) is started once.
+        ActorAniStateBase state = actor.GetCurAniState();
+        Assert.NotNull(state.DoAnimationLegacy(eActorAnimationDefine.ACTOR_ANI_WALK, 0f));
+        Assert.Null(state.DoAnimationLegacy(eActorAnimationDefine.ACTOR_ANI_WALK, 0f));
     }
 
     [Fact]

@@ -246,6 +246,15 @@ public class DeviceTests : GameTest
         Assert.True(top.activeSelf && !mark.activeSelf);
         Assert.Equal(0f, rec.transform.localPosition.y, 3);
         Assert.Equal(0f, menu.localPosition.y, 3);
+
+        // Back while recording stops the recording first, then leaves for the main menu.
+        PlayerLoop.RunFor(3f);
+        rec.OnRecordButtonClick();
+        PlayerLoop.RunFor(0.2f);
+        TopMenu.Instance.OnClickBack();
+        Assert.StartsWith("{\"action\":\"RecordingStop\"", Connector.Requests.Last());
+        Assert.True(PlayerLoop.RunUntil(() => ActiveScene == "MainMenu", 1f));
+        Assert.False(Singleton<RecvGlobalData>.Instance.m_bRecord);
     }
 
     [Fact]

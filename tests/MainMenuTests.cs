@@ -55,8 +55,8 @@ public class MainMenuTests : GameTest
     {
         StartUp();
         Assert.True(PlayerLoop.RunUntil(() => Data.m_lIdx != 0, 5f));
-        // The sign-in's ContinueWith sets the flag on a worker thread, as on the device.
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => Data.m_bLoginedFirebase, 5000));
+        // The sign-in answers on a worker thread, as on the device; the flag is set on the main thread.
+        Assert.True(PlayerLoop.RunUntil(() => Data.m_bLoginedFirebase, 1f));
         Assert.Equal(1L, (long)Data.m_lIdx);
         Assert.NotNull(Firebase.Auth.FirebaseAuth.DefaultInstance.CurrentUser);
 

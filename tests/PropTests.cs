@@ -142,6 +142,23 @@ public class PropTests : GameTest
     }
 
     [Fact]
+    public void CharacterWithoutABodyLeansOnATiltedPropAndStepsOff()
+    {
+        BradevioGameManager.g_eMode = GameMode.GameMode_ARWorld_1; // characters drop their rigidbody at start
+        ToyRoot toy = ToyWorld.Toy(1, Vector3.zero);
+        ActorProp slope = ToyWorld.Prop(toy, 2, Vector3.zero, ActorPropType.Prop_Attach, g => g.AddComponent<ActorProp>().OnActorXAngle = 20f);
+        Actor actor = ToyWorld.Actor(toy, 1, new Vector3(0, 0.3f, 0));
+        ToyWorld.Controller();
+        Assert.True(PlayerLoop.RunUntil(() => actor.GetActorProp() == slope, 2f));
+        PlayerLoop.Frame();
+        Assert.Null(actor.GetComponent<Rigidbody>());
+        Assert.Equal(20f, actor.transform.eulerAngles.x, 1);
+        actor.transform.position = new Vector3(2, 0, 2);
+        Assert.True(PlayerLoop.RunUntil(() => actor.GetActorProp() == null, 1f));
+        Assert.Equal(0, slope.GetActorCount());
+    }
+
+    [Fact]
     public void ForceTriggerPushesAndVoicesACharacterInsideIt()
     {
         ToyRoot toy = ToyWorld.Toy(1, Vector3.zero);

@@ -215,6 +215,11 @@ public class PurchaseWindowTests : GameTest
         PlayerLoop.Frame();
         Assert.Equal((1, 2), (yes, no));
         Assert.False(wm.ClearAll());
+        wm.OpenDialogPopup(ePopupType.Popup_OK, "Info", null, null);
+        Object.Destroy(Dlg.gameObject); // gone with the AR scene, which then forgets its windows
+        PlayerLoop.Frame();
+        wm.ClearAllJustNull();
+        Assert.False(wm.CloseForBack());
 
         wm.OpenSettingWindow();
         wm.OpenSettingWindow();
@@ -308,10 +313,12 @@ public class PurchaseWindowTests : GameTest
         Assert.Equal("Google Login", Text(w, "Window/Body/GoogleAuth/Label"));
         Assert.False(mark.gameObject.activeSelf);
         w.OnClickGoogle();
-        Assert.True(PlayerLoop.RunUntil(() => g.m_lIdx != 0, 3f));
-        // Firebase answers on a worker thread, as on the device; the window's Update then shows the mark.
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => g.m_bLoginedFirebase, 5000));
-        PlayerLoop.Frame();
+        Assert.True(PlayerLoop.RunUntil(() => Firebase.Auth.FirebaseAuth.DefaultInstance.CurrentUser != null, 3f));
+        // Firebase answers on a worker thread, as on the device; its result waits for the main thread.
+        System.Threading.Thread.Sleep(100);
+        Assert.False(g.m_bLoginedFirebase || mark.gameObject.activeSelf);
+        Assert.True(PlayerLoop.RunUntil(() => g.m_lIdx != 0 && g.m_bLoginedFirebase, 3f));
+        PlayerLoop.Frame(); // the window's Update shows the mark
         Assert.True(mark.gameObject.activeSelf);
         Assert.Equal(("local-user", "Google Logout"), (Text(w, "Window/Body/Token"), Text(w, "Window/Body/GoogleAuth/Label")));
         Assert.NotNull(Firebase.Auth.FirebaseAuth.DefaultInstance.CurrentUser);

@@ -26,6 +26,23 @@ public class SceneChangeTests : GameTest
         Assert.Equal("X", ActiveScene);
         Assert.Equal(1, emptyBuilds);
     }
+
+    [Fact]
+    public void SingletonsKeepTheFirstCopy_InASceneAndAcrossReloads()
+    {
+        // A scene singleton met twice more: each later copy goes.
+        CubeTileManager first = new GameObject("Tiles").AddComponent<CubeTileManager>();
+        new GameObject("Tiles2").AddComponent<CubeTileManager>();
+        PlayerLoop.Frame();
+        new GameObject("Tiles3").AddComponent<CubeTileManager>();
+        PlayerLoop.Frame();
+        Assert.Same(first, Assert.Single(Object.FindObjectsOfType<CubeTileManager>()));
+
+        // A persistent one that each load of its scene builds again: the first stays alone.
+        PlayerLoop.RegisterScene("X", () => new GameObject("FX").AddComponent<GlobalFXManager>());
+        for (int i = 0; i < 3; i++) { SceneManager.LoadScene("X"); PlayerLoop.RunFor(0.1f); }
+        Assert.Single(Object.FindObjectsOfType<GlobalFXManager>());
+    }
 }
 
 public class StringTableTests : GameTest

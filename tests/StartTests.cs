@@ -182,11 +182,20 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void BundleFailingOnceIsFetchedAgainWithRetryCaption()
+    public void PatchListAndBundleFailingOnceAreFetchedAgain()
     {
+        // The patch list missing at first: the internet popup asks, and its OK fetches it again.
+        string list = Path.Combine(m_strWww, "game/info/info_bundle3.xml");
+        File.Move(list, list + "_gone");
+        Start();
+        Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<DialoguePopup>() != null));
+        DialoguePopup dialog = UnityEngine.Object.FindObjectOfType<DialoguePopup>();
+        Assert.Equal(StringManager.GetString(20200015), dialog.transform.Find("Window/MainDesc").GetComponent<UILabel>().text);
+        File.Move(list + "_gone", list);
+
         string bgm = Path.Combine(m_strWww, "game/bundle/bgm");
         Directory.Move(bgm, bgm + "_gone");
-        Start();
+        dialog.OnButtonYes();
         Assert.True(Run(() => m_captions.Exists(c => c.StartsWith("1 / 2(retry)"))));
         Assert.Contains("404", m_captions.Find(c => c.Contains("(retry)")));
         Assert.Equal("Logo", ActiveScene);
@@ -231,5 +240,16 @@ public class StartTests : GameTest
         Assert.Equal(2, check("0.9.9", "1.0.1"));
         Assert.Equal(0, check("1.0.0", "1.0.0"));
         Assert.Equal(0, check("0.9.9", "0.10.0"));
+
+        // The preview length reads the same on a device whose decimal separator is a comma.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            xml = xml.Replace("preview=\"30\"", "preview=\"0.5\"");
+            check("1.0.0", "1.0.0");
+            Assert.Equal(0.5f, (float)Singleton<RecvGlobalData>.Instance.m_fMaxPreview);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
     }
 }

@@ -36,8 +36,11 @@ public class VisualTests : GameTest
             var mgr = new GameObject("CameraManager").AddComponent<CameraManager>(); mgr.m_kTarget = hero;
             cam0 = Obj("Cam0", new Vector3(0, 4, -4), mgr.transform, 45).transform;
             Obj("Cam1", new Vector3(20, 4, -4), mgr.transform, 45).AddComponent<CameraTypeValue>().cameraType = CameraType.JustAngle;
+            cam.transform.rotation = Quaternion.Euler(30, 350, 0);
         });
-        RunFor(5f);
+        RunFor(1.5f);
+        Assert.True(cam.transform.forward.z > 0.5f); // eases the short way from 350 to 0 degrees
+        RunFor(3.5f);
         Assert.Equal(CameraType.Follow, CameraManager.m_eCurCameType);
         Assert.True(Quaternion.Angle(cam.transform.rotation, cam0.rotation) < 0.5f);
         Near(cam.transform.position, new Vector3(0, 4.5f, -4), 0.2f); // zoom = Cam0's distance, plus the 0.5 lift
@@ -73,6 +76,7 @@ public class VisualTests : GameTest
             mgr = new GameObject("CameraManager").AddComponent<CameraManager>(); mgr.ProcessEnable = true;
             mgr.m_kTarget = Obj("Hero", Vector3.zero).transform;
             Obj("Cam0", new Vector3(0, 4, -4), mgr.transform).AddComponent<CameraTypeValue>().cameraType = CameraType.KeyboardMove;
+            Obj("Cam1", new Vector3(8, 4, -5), mgr.transform).AddComponent<CameraTypeValue>().cameraType = CameraType.Follow2; // passed with no target
         });
         Frame();
         Assert.True(CameraManager.m_eCurCameType == CameraType.KeyboardMove && mgr.GetTargetObject() == null);
@@ -149,6 +153,8 @@ public class VisualTests : GameTest
         Assert.True(a.GetTileDestIndex() == 4 && b.GetTileDestIndex() == 0);
         RunFor(2f);
         Near(a.transform.position, Slot(4));
+        SingletonMono<CubeTileManager>.Instance.SwapTile(0, 4); // by slot, as the shuffle swaps
+        Assert.True(a.GetTileDestIndex() == 0 && b.GetTileDestIndex() == 4);
     }
 
     [Fact]
@@ -325,13 +331,14 @@ public class VisualTests : GameTest
         {
             var g = new GameObject("Fence");
             g.AddComponent<MeshRenderer>().sharedMaterial = wood;
-            (post = Obj("Post", Vector3.zero, g.transform).AddComponent<MeshRenderer>()).sharedMaterial = new Material(wood);
+            (post = Obj("Post", Vector3.zero, g.transform).AddComponent<MeshRenderer>()).sharedMaterials = new[] { new Material(wood), new Material(std) { name = "Paint" } };
             mc = g.AddComponent<MaterialCollection>();
         });
         Assert.Same(mc.GetMaterialList()[0], post.sharedMaterial);
         mc.SetMatAlpha(0.3f);
         mc.ChangeShader("Ghost");
         Assert.True(post.sharedMaterial.color.a < 0.31f && post.sharedMaterial.shader.name == "Ghost" && wood.color.a == 1f);
+        Assert.True(post.sharedMaterials[1].color.a < 0.31f && post.sharedMaterials[1].shader.name == "Ghost"); // every slot
         mc.RestoreMaterial();
         Assert.True(post.sharedMaterial.shader == std && post.sharedMaterial.color == Color.green);
 

@@ -68,3 +68,16 @@ namespace Firebase.Auth
         }
     }
 }
+
+namespace Firebase.Extensions
+{
+    // Stand-in for the Firebase task extensions: the continuation is handed to the main thread and runs on the next frame.
+    public static class TaskExtension
+    {
+        public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
+        {
+            PlayerLoop.BeginWork();
+            return task.ContinueWith(t => PlayerLoop.EndWork(() => continuation(t)));
+        }
+    }
+}
