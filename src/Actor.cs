@@ -60,12 +60,12 @@ public partial class Actor : Obstacle, IActorAvoider
     {
         if (stackAniState.Count > 0)
         {
-            ActorAniStateBase prevAniState = stackAniState.Peek();
-            bool bState = prevAniState.Process();
-            if (bState == false)
+            ActorAniStateBase curAniState = stackAniState.Peek();
+            bool bPlaying = curAniState.Process();
+            if (bPlaying == false)
             {
-                prevAniState.End();
-                eActorAnimationState next = prevAniState.GetNextState();
+                curAniState.End();
+                eActorAnimationState next = curAniState.GetNextState();
                 stackAniState.Pop();
                 if (next != eActorAnimationState.ACTOR_ANISTATE_NOTHING)
                 {
@@ -1249,7 +1249,7 @@ public partial class Actor : Obstacle, IActorAvoider
             return;
 
         float fDeltaTime = Time.deltaTime;
-        Quaternion newQet = Quaternion.LookRotation(m_vModelRot);
+        Quaternion newRot = Quaternion.LookRotation(m_vModelRot);
 
         if (m_fRotateSpeed > 0f)
         {
@@ -1257,7 +1257,7 @@ public partial class Actor : Obstacle, IActorAvoider
             if (m_fRotateDeltaTime > 1.0f)
                 m_fRotateDeltaTime = 1.0f;
 
-            transform.rotation = Quaternion.Slerp(transform.rotation, newQet, m_fRotateDeltaTime / 1.0f);
+            transform.rotation = Quaternion.Slerp(transform.rotation, newRot, m_fRotateDeltaTime / 1.0f);
         }
 
     }
