@@ -1279,13 +1279,13 @@ public partial class Actor : Obstacle, IActorAvoider
             Vector3 vPos = Camera.main.transform.position;
             if (bRandom == true)
             {
-                float fTestRandomAngle = Random.Range(0, 180) * Mathf.PI / 180f;
-                float fBossCos = Mathf.Cos(fTestRandomAngle);
-                float fBossSin = Mathf.Sin(fTestRandomAngle);
+                float fRandomAngle = Random.Range(0, 180) * Mathf.PI / 180f;
+                float fRandomCos = Mathf.Cos(fRandomAngle);
+                float fRandomSin = Mathf.Sin(fRandomAngle);
                 float fRealRange = 1f;
 
-                vPos.x += -fBossSin * fRealRange;
-                vPos.z += fBossCos * fRealRange;
+                vPos.x += -fRandomSin * fRealRange;
+                vPos.z += fRandomCos * fRealRange;
             }
             else
             {
@@ -1894,7 +1894,7 @@ public partial class Actor : Obstacle, IActorAvoider
                 PlayState(UNITSTATE.STATE_IDLE);
                 break;
             }
-            _calc_air_range();
+            CalcInFollowPosRange();
 
             if (m_InTargetRange == true)
             {
@@ -1943,7 +1943,7 @@ public partial class Actor : Obstacle, IActorAvoider
                 PlayState(UNITSTATE.STATE_IDLE);
                 break;
             }
-            _calc_air_rangeTarget();
+            CalcInFollowTargetRange();
 
             if (m_InTargetRange == true)
             {
@@ -2310,18 +2310,18 @@ public partial class Actor : Obstacle, IActorAvoider
         return Vector3.zero;
     }
 
-    void _calc_air_range()
+    void CalcInFollowPosRange()
     {
-            float sqdist = Vector3.Distance(transform.position, m_vFollowPos);
-            m_InTargetRange = sqdist < this.waypointDistance;
+            float fDist = Vector3.Distance(transform.position, m_vFollowPos);
+            m_InTargetRange = fDist < this.waypointDistance;
     }
 
-    void _calc_air_rangeTarget()
+    void CalcInFollowTargetRange()
     {
         if (m_kFollowTarget != null)
         {
-            float sqdist = Vector3.Distance(transform.position, m_kFollowTarget.transform.position);
-            m_InTargetRange = sqdist < this.waypointDistance;
+            float fDist = Vector3.Distance(transform.position, m_kFollowTarget.transform.position);
+            m_InTargetRange = fDist < this.waypointDistance;
         }
         else
         {
