@@ -14,7 +14,7 @@ public partial class Actor : Obstacle, IActorAvoider
 
     void Awake()
     {
-        ActorLayer = 4096;
+        ActorLayer = ActorController.m_actorLayer;
 
         ActorManager.AddActor(this);
 
@@ -812,9 +812,8 @@ public partial class Actor : Obstacle, IActorAvoider
 
     public bool GetInWater()
     {
-        bool bInWater = m_bInWater;
         if ( 
-                bInWater &&
+                m_bInWater &&
                 m_actorProp == null && 
                 m_bGrabedOnProp == false &&
                 GetPathCount() == 0 
