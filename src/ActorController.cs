@@ -62,10 +62,10 @@ public class ActorController : SingletonMono<ActorController>
 				if ( UICamera.selectedObject != m_UIRoot && UICamera.selectedObject != null ) 
                     return;
 
-				Ray pos = Camera.main.ScreenPointToRay( Input.mousePosition );
+				Ray ray = Camera.main.ScreenPointToRay( Input.mousePosition );
 
 				RaycastHit hit;
-				if (Physics.Raycast(pos, out hit , 1000, m_floorLayer))
+				if (Physics.Raycast(ray, out hit , 1000, m_floorLayer))
 				{
 					if (m_kTargetActor !=null)
 					{
@@ -89,10 +89,10 @@ public class ActorController : SingletonMono<ActorController>
 
     void Update_ARWorld2_PickUnit()
     {
-		Ray pos = Camera.main.ScreenPointToRay( Input.mousePosition );
+		Ray ray = Camera.main.ScreenPointToRay( Input.mousePosition );
 		RaycastHit hit;
 		// Actors are tested before props, so when both lie under the pointer the actor is picked.
-		if (Physics.Raycast(pos, out hit , 1000, m_actorLayer))
+		if (Physics.Raycast(ray, out hit , 1000, m_actorLayer))
 		{
             m_kPickTarget = hit.transform;
             m_kTargetActor = m_kPickTarget.GetComponent<Actor>();
@@ -111,7 +111,7 @@ public class ActorController : SingletonMono<ActorController>
                 m_iCurEditorMode = 0;
             }
 		}
-        else if (Physics.Raycast(pos, out hit, 1000, m_propLayer))
+        else if (Physics.Raycast(ray, out hit, 1000, m_propLayer))
         {
             m_kPickTarget = hit.transform;
             m_kTargetProp = m_kPickTarget.GetComponent<ActorProp>();
@@ -148,7 +148,7 @@ public class ActorController : SingletonMono<ActorController>
 	}
 
 	void Update_ARWorld2_PickUnitControl(){
-		Ray pos = Camera.main.ScreenPointToRay( Input.mousePosition );
+		Ray ray = Camera.main.ScreenPointToRay( Input.mousePosition );
 		// Editor mode 0 places the held item by ray hit; any other mode rotates it by pointer
 		// motion.
 		if ( m_iCurEditorMode == 0 )
@@ -157,7 +157,7 @@ public class ActorController : SingletonMono<ActorController>
 				//Water 속성의 Floor(잔디, 스톤) 땅을 추가.
 				RaycastHit hit;
 				//Gravity와 수영 속성을 위해 Floor, Prop, Water 레이어를 모두 인식합니다.
-				if( Physics.Raycast(pos, out hit, 1000, m_floorLayer | m_propLayer | m_waterLayer) == true )
+				if( Physics.Raycast(ray, out hit, 1000, m_floorLayer | m_propLayer | m_waterLayer) == true )
 				{ 
                     m_propFloor = hit.transform.GetComponent<PropFloor>();
                     // Cleared first and set again below only when the hit is a prop, so the flag
@@ -220,7 +220,7 @@ public class ActorController : SingletonMono<ActorController>
             {
                 RaycastHit hit;
                 // Props can be placed only on floor and water, never on other props.
-                if( Physics.Raycast(pos, out hit, 1000, m_floorLayer | m_waterLayer) == true )
+                if( Physics.Raycast(ray, out hit, 1000, m_floorLayer | m_waterLayer) == true )
                 {
                     m_propFloor = hit.transform.GetComponent<PropFloor>();
                     if (m_propFloor != null)
