@@ -51,8 +51,8 @@ public class ActorAniStateBase
     public void DoAnimationLegacy_Reset()
     {
         // Replays the last requested motion immediately, bypassing the unchanged check. It does
-        // nothing while the motion value is 0.
-        if ( 0 != (int)_eCurMotion )
+        // nothing while the motion is ACTOR_ANI_NONE.
+        if ( eActorAnimationDefine.ACTOR_ANI_NONE != _eCurMotion )
         {
             DoAnimationLegacy(_eCurMotion, bImm:true);
         }
@@ -153,16 +153,12 @@ public class ActorAniStateBase
 
     public AnimationClip GetClip(eActorAnimationDefine eMotion)
     {
-        string strReal = GetRealMotionString(eMotion);
-
-        return GetClip(strReal);
+        return GetClip(GetRealMotionString(eMotion));
     }
 
     public AnimationClip GetClip(string strMotion)
     {
-        AnimationClip kClip = _kProperty._kAni.GetClip(strMotion);
-
-        return kClip;
+        return _kProperty._kAni.GetClip(strMotion);
     }
 
     public bool IsCurClipOver()
@@ -182,60 +178,60 @@ public class ActorAniStateBase
     /// </summary>
     public string GetRealMotionString(eActorAnimationDefine eMotion)
     {
-        string strTemp = null;
+        string strMotion = null;
         switch (eMotion)
         {
             case eActorAnimationDefine.ACTOR_ANI_SPAWN:
-                strTemp = "drop";
+                strMotion = "drop";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_IDLE:
-                strTemp = "idle";
+                strMotion = "idle";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_WALK:
-                strTemp = "walk";
+                strMotion = "walk";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_IDLE_1:
-                strTemp = "idle_1";
+                strMotion = "idle_1";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_IDLE_2:
-                strTemp = "idle_2";
+                strMotion = "idle_2";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_DRAG:
-                strTemp = "drag";
+                strMotion = "drag";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_SIT:
-                strTemp = "sit";
+                strMotion = "sit";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_LIE:
-                strTemp = "lie";
+                strMotion = "lie";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_LIE_IDLE:
-                strTemp = "lie_idle";
+                strMotion = "lie_idle";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_SIT_IDLE:
-                strTemp = "sit_idle";
+                strMotion = "sit_idle";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_FLOATING:
-                strTemp = "floating";
+                strMotion = "floating";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_SWIM:
-                strTemp = "swim";
+                strMotion = "swim";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_DANCE:
-                strTemp = "dance";
+                strMotion = "dance";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_ANGRY:
-                strTemp = "angry";
+                strMotion = "angry";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_LOVE:
-                strTemp = "love";
+                strMotion = "love";
                 break;
             case eActorAnimationDefine.ACTOR_ANI_HAPPY:
-                strTemp = "happy";
+                strMotion = "happy";
                 break;
         }
 
-        return strTemp;
+        return strMotion;
     }
 
     public float GetCurClipTime()
@@ -283,8 +279,8 @@ public class ActorAniStateBase
     /// </summary>
     public IEnumerator PauseCurClip(float fPauseTime)
     {
-        float fValue = GetCurClipSpeed();
-        if(0.01f >= fValue || false == _bIsEnableDelay)
+        float fOldSpeed = GetCurClipSpeed();
+        if(0.01f >= fOldSpeed || false == _bIsEnableDelay)
         {
             yield break;
         }
@@ -302,7 +298,7 @@ public class ActorAniStateBase
             }
             yield return null;
         }
-        SetCurClipSpeed(fValue);
+        SetCurClipSpeed(fOldSpeed);
 
         yield return null;
     }

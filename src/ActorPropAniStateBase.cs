@@ -143,8 +143,7 @@ public class ActorPropAniStateBase
 
     public AnimationClip GetClip(string strMotion)
     {
-        AnimationClip kClip = _kProperty._kAni.GetClip(strMotion);
-        return kClip;
+        return _kProperty._kAni.GetClip(strMotion);
     }
 
     public bool IsCurClipOver()
@@ -215,11 +214,11 @@ public class ActorPropAniStateBase
 
     public IEnumerator PauseCurClip(float fPauseTime)
     {
-        float fValue = GetCurClipSpeed();
+        float fOldSpeed = GetCurClipSpeed();
 
         // Skips pausing when the clip is already at or below the pause speed, or when delay is
         // disabled.
-        if (fValue <= 0.01f || _bIsEnableDelay == false)
+        if (fOldSpeed <= 0.01f || _bIsEnableDelay == false)
             yield break;
 
         TimeHelper kDelay = new TimeHelper(true, true);
@@ -235,7 +234,7 @@ public class ActorPropAniStateBase
         }
 
         // Restores the speed read before the pause.
-        SetCurClipSpeed(fValue);
+        SetCurClipSpeed(fOldSpeed);
         yield return null;
     }
 
