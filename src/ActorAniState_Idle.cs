@@ -323,9 +323,9 @@ internal class ActorAniState_Sit : ActorAniStateBase
         if (0 == _iStep)
         {
             // False also covers a missing sit clip, which leads straight to sit_idle.
-            bool bIsOver = base.Process();
+            bool bIsPlaying = base.Process();
 
-            if (false == bIsOver)
+            if (false == bIsPlaying)
             {
                 DoAnimationLegacy(eActorAnimationDefine.ACTOR_ANI_SIT_IDLE);
                 _iStep = 1;
@@ -388,9 +388,9 @@ internal class ActorAniState_Lie : ActorAniStateBase
     {
         if (0 == _iStep)
         {
-            bool bIsOver = base.Process();
+            bool bIsPlaying = base.Process();
 
-            if (false == bIsOver)
+            if (false == bIsPlaying)
             {
                 DoAnimationLegacy(eActorAnimationDefine.ACTOR_ANI_LIE_IDLE);
                 _iStep = 1;

@@ -62,9 +62,9 @@ internal class ActorPropAniState_PlayStep : ActorPropAniStateBase
         // that the state reports busy until it ends.
         if (0 == _iStep)
         {
-            bool bIsOver = base.Process();
+            bool bIsPlaying = base.Process();
 
-            if (false == bIsOver)
+            if (false == bIsPlaying)
             {
                 DoAnimationLegacy(eActorPropAnimationDefine.ACTORPROP_ANI_LOOP);
                 _iStep = 1;
