@@ -183,12 +183,12 @@ public class ActorProp : MonoBehaviour
     {
         if (stackAniState.Count > 0)
         {
-            ActorPropAniStateBase prevAniState = stackAniState.Peek();
-            bool bState = prevAniState.Process();
-            if (bState == false)
+            ActorPropAniStateBase curAniState = stackAniState.Peek();
+            bool bRunning = curAniState.Process();
+            if (bRunning == false)
             {
-                prevAniState.End();
-                eActorPropAnimationState next = prevAniState.GetNextState();
+                curAniState.End();
+                eActorPropAnimationState next = curAniState.GetNextState();
                 stackAniState.Pop();
                 if (next != eActorPropAnimationState.ACTORPROP_ANISTATE_NOTHING)
                 {
