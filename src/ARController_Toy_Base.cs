@@ -145,7 +145,7 @@ public class ARController_Toy_Base : MonoBehaviour
 				{
 					stageObjects[ms_iChoiseBack].gameObject.SetActive(true);
 					// Toy and actor ids are one-based, so stage index 0 maps to id 1.
-					ToyRoot toy = ActorManager.GetToyRot(ms_iChoiseBack + 1);
+					ToyRoot toy = ActorManager.GetToyRoot(ms_iChoiseBack + 1);
 					if(toy != null)
 					{
 						ActorManager.SetAllGravity(false);

@@ -75,16 +75,16 @@ public class ActorManager
 	}
 	public static ActorProp GetActorProp(int iKey)
 	{
-		ActorProp kActor = null;
-		if (g_mapActorProp.TryGetValue (iKey, out kActor) == true)
-			return kActor;
+		ActorProp kProp = null;
+		if (g_mapActorProp.TryGetValue (iKey, out kProp) == true)
+			return kProp;
 		return null;
 	}
-	public static ToyRoot GetToyRot(int iKey)
+	public static ToyRoot GetToyRoot(int iKey)
 	{
-		ToyRoot kActor = null;
-		if (g_mapToyRoot.TryGetValue (iKey, out kActor) == true)
-			return kActor;
+		ToyRoot kRoot = null;
+		if (g_mapToyRoot.TryGetValue (iKey, out kRoot) == true)
+			return kRoot;
 		return null;
 	}
 	/// <summary>
@@ -95,9 +95,9 @@ public class ActorManager
 	{
 		foreach( KeyValuePair<int, ActorProp> pair in g_mapActorProp)
 		{
-			ActorProp kActor = pair.Value;
-			if(kActor.GetActorCount() > 0 && kActor.GetFollowCamera() == true)
-				return kActor;
+			ActorProp kProp = pair.Value;
+			if(kProp.GetActorCount() > 0 && kProp.GetFollowCamera() == true)
+				return kProp;
 		}
 		return null;
 	}
@@ -379,7 +379,7 @@ public class ActorManager
 			{
 				JSONObject jObject = new JSONObject();
 
-				int iActorType = 1;
+				int iActorType = (int)UNIT_BASE_TYPE.UNIT_ACTOR;
 				jObject.Add("type", iActorType);
 				jObject.Add("id", kActor.ActorIndex);
 
@@ -406,14 +406,14 @@ public class ActorManager
 
 				// Zero means not attached; only Prop_Attach props are saved, and Load treats any
 				// value above zero as an attached prop index.
-				int iAP = 0;
+				int iAttachProp = 0;
 				ActorProp kProp = kActor.GetActorProp();
 				if(kProp != null)
 				{
 					if(kProp.PropType == ActorPropType.Prop_Attach)
-						iAP = kProp.GetActorPropIndex();
+						iAttachProp = kProp.GetActorPropIndex();
 				}
-				jObject.Add("attachprop", iAP);
+				jObject.Add("attachprop", iAttachProp);
 
 				// A missing root is saved as toy 0, which Load looks up like any other toy index.
 				int iToyIndex = 0;
@@ -432,7 +432,7 @@ public class ActorManager
 			{
 				JSONObject jObject = new JSONObject();
 
-				int iActorType = 2;
+				int iActorType = (int)UNIT_BASE_TYPE.UNIT_PROP;
 				jObject.Add("type", iActorType);
 				jObject.Add("id", kActorProp.GetActorPropIndex());
 
@@ -535,19 +535,19 @@ public class ActorManager
 
 				int iActorType = (int)jObject.GetNumber("type");
 				int iIndex = (int)jObject.GetNumber("id");
-				// A toy index with no registered root leaves kTR null, and actors then keep their
+				// A toy index with no registered root leaves kToyRoot null, and actors then keep their
 				// current parent.
 				int iToyIndex = (int)jObject.GetNumber("toyroot");
-				ToyRoot kTR = GetToyRot(iToyIndex);
+				ToyRoot kToyRoot = GetToyRoot(iToyIndex);
 
-				Vector3 v;
-				Vector3 vF;
-				v.x = (float)jObject.GetNumber("x");
-				v.y = (float)jObject.GetNumber("y");
-				v.z = (float)jObject.GetNumber("z");
-				vF.x = (float)jObject.GetNumber("fx");
-				vF.y = (float)jObject.GetNumber("fy");
-				vF.z = (float)jObject.GetNumber("fz");
+				Vector3 vPos;
+				Vector3 vEuler;
+				vPos.x = (float)jObject.GetNumber("x");
+				vPos.y = (float)jObject.GetNumber("y");
+				vPos.z = (float)jObject.GetNumber("z");
+				vEuler.x = (float)jObject.GetNumber("fx");
+				vEuler.y = (float)jObject.GetNumber("fy");
+				vEuler.z = (float)jObject.GetNumber("fz");
 
 				if(iActorType == (int)UNIT_BASE_TYPE.UNIT_ACTOR)
 				{
@@ -557,13 +557,13 @@ public class ActorManager
 					if(kActor != null)
 					{
 						kActor.StartBaseAniState();
-						ActorProp kPropDel = kActor.GetActorProp();
+						ActorProp kPrevProp = kActor.GetActorProp();
 						// Any previous prop that differs from the saved one is left first, so the
 						// actor is never on two props at once.
 						if(iAttach > 0)
 						{
 							ActorProp kProp = GetActorProp(iAttach);
-							if(kPropDel != null && kPropDel != kProp)
+							if(kPrevProp != null && kPrevProp != kProp)
 								kActor.OnActorPropOut();
 							if(kProp != null)
 							{
@@ -578,13 +578,13 @@ public class ActorManager
 									kActor.SetActorRoot(kRoot.toyRoot.GetActorRootComponent());
 									kActor.SetOriginParentRefresh();
 								}
-								else if(kTR != null)
+								else if(kToyRoot != null)
 								{
-									kActor.transform.parent = kTR.GetActorRoot();
-									kActor.SetActorRoot(kTR.GetActorRootComponent());
+									kActor.transform.parent = kToyRoot.GetActorRoot();
+									kActor.SetActorRoot(kToyRoot.GetActorRootComponent());
 									kActor.SetOriginParentRefresh();
 								}
-								kActor.transform.localPosition = v;
+								kActor.transform.localPosition = vPos;
 
 								// Passing false to PropCheckProcess re-runs the prop check after
 								// the position is set; the flag's meaning lives in Actor.
@@ -593,20 +593,20 @@ public class ActorManager
 						}
 						else
 						{
-							if(kPropDel != null)
+							if(kPrevProp != null)
 								kActor.OnActorPropOut();
-							if(kTR != null)
+							if(kToyRoot != null)
 							{
-								if(kActor.transform.parent != kTR.GetActorRoot())
-									kActor.transform.parent = kTR.GetActorRoot();
-								kActor.transform.localPosition = v;
-								kActor.SetActorRoot(kTR.GetActorRootComponent());
+								if(kActor.transform.parent != kToyRoot.GetActorRoot())
+									kActor.transform.parent = kToyRoot.GetActorRoot();
+								kActor.transform.localPosition = vPos;
+								kActor.SetActorRoot(kToyRoot.GetActorRootComponent());
 								kActor.SetOriginParentRefresh();
 							}
 						}
 						// Rotation and scale are restored for every found actor, even when no
 						// parent could be chosen.
-						kActor.transform.eulerAngles = vF;
+						kActor.transform.eulerAngles = vEuler;
 						kActor.transform.localScale = Vector3.one;
 						kActor.ClearPath();
 						if(bChangeState == true)
@@ -619,18 +619,18 @@ public class ActorManager
 					ActorProp kProp = GetActorProp(iIndex);
 					if(kProp != null)
 					{
-						if(kTR != null)
+						if(kToyRoot != null)
 						{
-							Transform t = kTR.GetActorPropRoot();
+							Transform tPropRoot = kToyRoot.GetActorPropRoot();
 							// The prop root is only reassigned when the parent changes, but
 							// position and rotation are applied on every load.
-							if(kProp.transform.parent != t)
+							if(kProp.transform.parent != tPropRoot)
 							{
-								kProp.transform.parent = t;
-								kProp.SetPropRoot(kTR.GetActorPropRootComponent());
+								kProp.transform.parent = tPropRoot;
+								kProp.SetPropRoot(kToyRoot.GetActorPropRootComponent());
 							}
-							kProp.transform.localPosition = v;
-							kProp.transform.localEulerAngles = vF;
+							kProp.transform.localPosition = vPos;
+							kProp.transform.localEulerAngles = vEuler;
 						}
 					}
 				}
@@ -645,7 +645,7 @@ public class ActorManager
 	public static float CalculateObstacleAvoidance(ref Vector3 move, IActorAvoider avoider)
 	{
 		Vector3 avoiderPos = avoider.transform.position;
-		float avoidanceDistance = Mathf.Pow(avoider.avoidanceDistance, 2f);
+		float sqrAvoidanceDistance = Mathf.Pow(avoider.avoidanceDistance, 2f);
 		Vector3 avoiderForward = avoider.transform.forward;
 		float avoidancePower = avoider.avoidancePower;
 		Vector3 wallDiff = Vector3.zero;
@@ -676,9 +676,9 @@ public class ActorManager
 
 			case ObstacleType.Line:
 				{
-					Vector3 p = MathUtils.GetClosestPoint2Line(obs.pointA.position, obs.pointB.position, ref avoiderPos);
+					Vector3 closestPoint = MathUtils.GetClosestPoint2Line(obs.pointA.position, obs.pointB.position, ref avoiderPos);
 
-					diff = p - avoiderPos;
+					diff = closestPoint - avoiderPos;
 					diffNormal = diff.normalized;
 					sqrMagnitude = diff.sqrMagnitude;
 					break;
@@ -706,7 +706,7 @@ public class ActorManager
 				}
 			}
 
-			if(sqrMagnitude < avoidanceDistance)
+			if(sqrMagnitude < sqrAvoidanceDistance)
 			{
 				float dirDiff = Vector3.Angle(avoiderForward, diffNormal);
 
@@ -715,13 +715,13 @@ public class ActorManager
 					Vector3 reflection = Vector3.Reflect(avoiderForward, diffNormal);
 					// Push strength falls as the obstacle nears the limit: ratio 0.25 with power 2
 					// gives 1 - 0.0625 = 0.9375 before strength and repulsion.
-					float amount = Mathf.Clamp01(sqrMagnitude / avoidanceDistance);
+					float amount = Mathf.Clamp01(sqrMagnitude / sqrAvoidanceDistance);
 					amount = 1f - Mathf.Pow(amount, avoidancePower);
 					amount *= avoidanceStrength;
 
-					float amount2 = amount * obs.repulsion;
+					float repulsionAmount = amount * obs.repulsion;
 
-					wallDiff += (reflection * amount2); //wall avoidance
+					wallDiff += (reflection * repulsionAmount); //wall avoidance
 				}
 			}
 		}
