@@ -54,10 +54,7 @@ public class AnimationEventCallback : MonoBehaviour
             }
         }
 
-        Vector3 kMyPos = Vector3.zero;
-        Quaternion kMyRotation = Quaternion.identity;
-
-        GameObject kParticle = Instantiate(kAddEffect) as GameObject;
+        GameObject kParticle = Instantiate(kAddEffect);
 
         kParticle.transform.parent = trParticleParent;
         kParticle.transform.localPosition = vParticlePos;

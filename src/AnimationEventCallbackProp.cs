@@ -52,10 +52,7 @@ public class AnimationEventCallbackProp : MonoBehaviour
             }
         }
 
-        Vector3 kMyPos = Vector3.zero;
-        Quaternion kMyRotation = Quaternion.identity;
-
-        GameObject kParticle = Instantiate(kAddEffect) as GameObject;
+        GameObject kParticle = Instantiate(kAddEffect);
 
         kParticle.transform.parent = trParticleParent;
         kParticle.transform.localPosition = vParticlePos;
