@@ -64,8 +64,8 @@ public class ForceTrigger : MonoBehaviour
 
 			if( voiceName != null && voiceName.Length > 0 )
 			{
-				// Actor index 2 always plays a fixed voice instead of the configured one.
-				if(kActor.ActorIndex != 2)
+				// A_CROW (actor index 2) always plays a fixed voice instead of the configured one.
+				if(kActor.ActorIndex != (int)ACTORINDEX.A_CROW)
 				{
 					if(voiceRandomCount == 0)
 					{
@@ -113,9 +113,9 @@ public class ForceTrigger : MonoBehaviour
 			
 			// Faces the model along the trigger's flattened forward, so a tilted trigger does not
 			// pitch the model.
-			Vector3 kTemp = transform.forward;
-			kTemp.y = 0f;
-			kActor.SetModelRotate(kTemp, false);
+			Vector3 vForward = transform.forward;
+			vForward.y = 0f;
+			kActor.SetModelRotate(vForward, false);
 			if(finalForce)
 			{
 				kActor.SetFinalForce(true);
