@@ -28,22 +28,22 @@ public class PropDummyPosRoot : MonoBehaviour
 	{
 		PropDummyPos result = null;
 		// Returns null when there are no points; on equal distances the earlier point wins.
-		float distance = float.MaxValue;
+		float minDistance = float.MaxValue;
 		for(int i = 0; i < dummyPoints.Count; ++i) 
 		{
 			 
 			var point = dummyPoints[i]; 
-			float dis = Vector3.Distance(point.transform.position, position);
-			if(dis < distance)
+			float distance = Vector3.Distance(point.transform.position, position);
+			if(distance < minDistance)
 			{
 				result = point;
-				distance = dis;
+				minDistance = distance;
 			} 
 		} 
 		return result;
 	} 
 
-    public List<PropDummyPos> GetWayPointList()
+    public List<PropDummyPos> GetDummyPointList()
     {
         return dummyPoints;
     }
