@@ -28,15 +28,15 @@ public class PropWayPointPath : MonoBehaviour
 	{
 		PropWayPoint result = null;
 		// Returns null on an empty path; on equal distances the earlier point wins.
-		float distance = float.MaxValue;
+		float minDistance = float.MaxValue;
 		for(int i = 0; i < wayPoints.Count; ++i)
 		{
 			var point = wayPoints[i]; 
-			float dis = Vector3.Distance(point.transform.position, position);
-			if(dis < distance)
+			float distance = Vector3.Distance(point.transform.position, position);
+			if(distance < minDistance)
 			{
 				result = point;
-				distance = dis;
+				minDistance = distance;
 			} 
 		} 
 		return result;
@@ -73,8 +73,8 @@ public class PropWayPointPath : MonoBehaviour
     {
         if (wayPoints == null || wayPoints.Count == 0) return null;
         int index = !bReverse ? wayPoints.Count - 1 : 0;
-        PropWayPoint firstPoint = wayPoints[index];
-        return firstPoint;
+        PropWayPoint lastPoint = wayPoints[index];
+        return lastPoint;
     }
 
 	private void OnDrawGizmos()
