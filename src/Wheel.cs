@@ -47,7 +47,7 @@ public class Wheel : MonoBehaviour
 		
 		m_fRoll += (m_fSpeed * Time.deltaTime);
 		// Roll goes on the X axis and steering on Y, each as a local angle.
-		transform.transform.localRotation = Quaternion.Euler (m_fRoll, m_fStreer, 0.0f);
+		transform.localRotation = Quaternion.Euler (m_fRoll, m_fStreer, 0.0f);
 	}
 
 	public void Play()
