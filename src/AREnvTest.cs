@@ -18,7 +18,7 @@ public class AREnvTest :ARController_Toy_Base
 	void Awake()
 	{
         if (!ServiceManager.ms_bUseAutoOff)
-            Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         Shader.SetGlobalFloat("_GlobalLightEstimation", 1.0f);
 
@@ -84,12 +84,12 @@ public class AREnvTest :ARController_Toy_Base
 	Vector3 HitTest()
 	{
 		Vector3 vResult = Vector3.zero;
-		Ray Ray = Camera.main.ScreenPointToRay( Input.mousePosition );
+		Ray kRay = Camera.main.ScreenPointToRay( Input.mousePosition );
 
-		RaycastHit RaycastHit;
+		RaycastHit kHit;
         // Rays reach at most 1000 units and only test the virtual layer.
-        if (Physics.Raycast(Ray, out RaycastHit, 1000.0f, m_iVirtualLayer))
-			vResult = RaycastHit.point;
+        if (Physics.Raycast(kRay, out kHit, 1000.0f, m_iVirtualLayer))
+			vResult = kHit.point;
 
 		return vResult;
 	}
