@@ -238,10 +238,10 @@ public class CubeTile : MonoBehaviour
 		float fTileRight	= fTileLeft + CubeTileManager.ms_fTileWidth;
 		float fTileUp		= fTileBottom + CubeTileManager.ms_fTileHeight;
 		
-		Vector2 kLeftUv			= new Vector2( fTileRight , fTileUp );
-		Vector2 kRightUv		= new Vector2( fTileLeft , fTileUp );
-		Vector2 rightDownLeftUV	= new Vector2( fTileRight , fTileBottom );
-		Vector2 leftDownLeftUV	= new Vector2( fTileLeft , fTileBottom );
+		Vector2 kRightUpUv		= new Vector2( fTileRight , fTileUp );
+		Vector2 kLeftUpUv		= new Vector2( fTileLeft , fTileUp );
+		Vector2 kRightDownUv	= new Vector2( fTileRight , fTileBottom );
+		Vector2 kLeftDownUv		= new Vector2( fTileLeft , fTileBottom );
 		
 		
 		Vector2 zero = new Vector2 (0.0f, 0.0f);
@@ -253,7 +253,7 @@ public class CubeTile : MonoBehaviour
 			zero, zero, zero, zero,
 			zero, zero, zero, zero,
 			
-			leftDownLeftUV , rightDownLeftUV , kLeftUv , kRightUv ,
+			kLeftDownUv , kRightDownUv , kRightUpUv , kLeftUpUv ,
 		};
 		
 		return uvMap;

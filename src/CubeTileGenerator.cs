@@ -40,7 +40,7 @@ public class CubeTileGenerator : MonoBehaviour
 
         // 시드값 설정...
         Random.InitState(System.Environment.TickCount);
-        Shader.SetGlobalFloat("_GlobalLightEstimation", 1.0f / 1.0f);
+        Shader.SetGlobalFloat("_GlobalLightEstimation", 1.0f);
 
         m_cubePrefab = Resources.Load<GameObject>("Prefabs/CubeTile");
     }
@@ -77,9 +77,9 @@ public class CubeTileGenerator : MonoBehaviour
             const float complete_scale = 0.5f;
             // For 3 per side and scale 0.5 this is 1.25, so the copy starts at X -0.25 and sits
             // 2.1 units out on Z.
-            float z_offset = complete_scale * (m_iOnesideTileCount-0.5f);
+            float x_offset = complete_scale * (m_iOnesideTileCount-0.5f);
 
-            m_parentPuzzleComplete.localPosition = new Vector3(-(m_iOnesideTileCount / 2f) + z_offset, 0f, m_iOnesideTileCount * 0.7f);
+            m_parentPuzzleComplete.localPosition = new Vector3(-(m_iOnesideTileCount / 2f) + x_offset, 0f, m_iOnesideTileCount * 0.7f);
             m_parentPuzzleComplete.localScale = new Vector3(complete_scale, complete_scale, complete_scale);
         }
 
@@ -99,7 +99,7 @@ public class CubeTileGenerator : MonoBehaviour
             for (int i = 0; i < m_iTotalTileCount; ++i)
             {
                 // 1. 플레이용 타일 생성
-                GameObject kObj = Instantiate(m_cubePrefab) as GameObject;
+                GameObject kObj = Instantiate(m_cubePrefab);
                 CubeTile kCubeTile =kObj.GetComponent<CubeTile>();
                 kCubeTile.CreateTile(i, m_parentPuzzle, fTum, bCreateCollider);
 
@@ -113,7 +113,7 @@ public class CubeTileGenerator : MonoBehaviour
                 if ( m_parentPuzzleComplete != null)
                 {
                     // 2. 정답보여줄 완성본 생성
-                    kObj = Instantiate(m_cubePrefab) as GameObject;
+                    kObj = Instantiate(m_cubePrefab);
                     kCubeTile = kObj.GetComponent<CubeTile>();
                     // The copy takes the same id but no tum and no collider, so it stays in solved
                     // order and cannot be picked.
