@@ -13,7 +13,7 @@ public class CubeTileManager : SingletonMono<CubeTileManager>
     int m_TileXCount = 3;
     int m_TileYCount = 3;
     List<CubeTile> m_listCubeTile = new List<CubeTile>();
-    Dictionary<int, LogicTile> m_listLogicTile = new Dictionary<int, LogicTile>();
+    Dictionary<int, LogicTile> m_mapLogicTile = new Dictionary<int, LogicTile>();
     //--------------------------------------------------------------------------
     public void SetTileCountAndClear(int iXCount, int iYCount = 0)
     {
@@ -31,7 +31,7 @@ public class CubeTileManager : SingletonMono<CubeTileManager>
         ms_fTileHeight = 1.0f / m_TileYCount;
 
         m_listCubeTile.Clear();
-        m_listLogicTile.Clear();
+        m_mapLogicTile.Clear();
     }
 
     //--------------------------------------------------------------------------
@@ -60,7 +60,7 @@ public class CubeTileManager : SingletonMono<CubeTileManager>
         LogicTile kLogic = new LogicTile();
         kLogic.Init(kTile.GetTileIndex());
         // A duplicate tile index throws here, since the dictionary key must be unique.
-        m_listLogicTile.Add(kTile.GetTileIndex(), kLogic);
+        m_mapLogicTile.Add(kTile.GetTileIndex(), kLogic);
     }
 
     //--------------------------------------------------------------------------
@@ -83,14 +83,14 @@ public class CubeTileManager : SingletonMono<CubeTileManager>
     public void SwapTile(int iSrcIndex, int iDestIndex)
     {
         // Slot indices are mapped to the cube now occupying them, then those cubes trade slots.
-        int iSrcNowIndex = m_listLogicTile[iSrcIndex].GetNowTileIndex();
-        int iDestNowIndex = m_listLogicTile[iDestIndex].GetNowTileIndex();
+        int iSrcNowIndex = m_mapLogicTile[iSrcIndex].GetNowTileIndex();
+        int iDestNowIndex = m_mapLogicTile[iDestIndex].GetNowTileIndex();
         // 갯수 and 위치변경
         m_listCubeTile[iSrcNowIndex].SetDestIndexAndPosition(iDestIndex);
         m_listCubeTile[iDestNowIndex].SetDestIndexAndPosition(iSrcIndex);
         // 로직만 변경
-        m_listLogicTile[iSrcIndex].SetNowTileIndex(iDestNowIndex);
-        m_listLogicTile[iDestIndex].SetNowTileIndex(iSrcNowIndex);
+        m_mapLogicTile[iSrcIndex].SetNowTileIndex(iDestNowIndex);
+        m_mapLogicTile[iDestIndex].SetNowTileIndex(iSrcNowIndex);
     }
 
     //--------------------------------------------------------------------------
@@ -103,8 +103,8 @@ public class CubeTileManager : SingletonMono<CubeTileManager>
         kSrc.SetDestIndexAndPosition(iDestIndex);
         kDest.SetDestIndexAndPosition(iSrcIndex);
         // 로직만 변경
-        m_listLogicTile[iSrcIndex].SetNowTileIndex(kDest.GetTileIndex());
-        m_listLogicTile[iDestIndex].SetNowTileIndex(kSrc.GetTileIndex());
+        m_mapLogicTile[iSrcIndex].SetNowTileIndex(kDest.GetTileIndex());
+        m_mapLogicTile[iDestIndex].SetNowTileIndex(kSrc.GetTileIndex());
     }
 
     //--------------------------------------------------------------------------
@@ -117,14 +117,14 @@ public class CubeTileManager : SingletonMono<CubeTileManager>
         for (iIndex = 0; iIndex < iMaxCount; ++iIndex)
         {
             int iRandNum = 0;
-            int iSeed = m_listLogicTile[iIndex].GetNowTileIndex();
+            int iNowTileIndex = m_mapLogicTile[iIndex].GetNowTileIndex();
             // Needs at least two slots, otherwise this never ends.
             while (true) {
                 iRandNum = Random.Range(0, iMaxCount);
                 if (iRandNum != iIndex)
                 {
-                    int iTempSeed = m_listLogicTile[iRandNum].GetNowTileIndex();
-                    if (iTempSeed != iSeed)
+                    int iRandNowTileIndex = m_mapLogicTile[iRandNum].GetNowTileIndex();
+                    if (iRandNowTileIndex != iNowTileIndex)
                         break;
                 }
             }
