@@ -65,18 +65,18 @@ public class CameraBase
         // Cleared every frame before input is read, so the flag is true only on frames where the
         // camera actually moved.
         ms_bDraging = false;
-        Vector2 d = Vector2.zero;
+        Vector2 delta = Vector2.zero;
         if (Input.touchCount > 0)
         { 
             Vector3 toward = m_kControlCamera.position;
 
-            // Only a single-finger move produces a delta; with two or more fingers d stays zero,
-            // yet the position is still written and the flag still set.
+            // Only a single-finger move produces a delta; with two or more fingers delta stays
+            // zero, yet the position is still written and the flag still set.
             if (Input.touchCount == 1)
             { 
                 if (Input.GetTouch(0).phase == TouchPhase.Moved)
                 {
-                    d = Input.GetTouch(0).deltaPosition;
+                    delta = Input.GetTouch(0).deltaPosition;
                 }
             }
 
@@ -92,10 +92,10 @@ public class CameraBase
                 newVertical.y = 0f;
 
 
-                toward += newHorizontal * d.x * Time.deltaTime * ms_fDragSpeed;
+                toward += newHorizontal * delta.x * Time.deltaTime * ms_fDragSpeed;
                 // Negated so that dragging the finger up moves the camera backward along its
                 // flattened forward direction.
-                toward += -newVertical * d.y * Time.deltaTime * ms_fDragSpeed;
+                toward += -newVertical * delta.y * Time.deltaTime * ms_fDragSpeed;
                 
                 m_kControlCamera.position = toward;
                 ms_bDraging = true;
@@ -167,8 +167,8 @@ public class CameraBase
         float scroll = Input.GetAxis("Mouse ScrollWheel") * 1000 * Time.deltaTime;
         if (scroll != 0)
         {
-            Vector3 newHorizontal = camera.transform.rotation * new Vector3(0, 0, scroll);
-            toward = toward + newHorizontal;
+            Vector3 newForward = camera.transform.rotation * new Vector3(0, 0, scroll);
+            toward = toward + newForward;
             bProcess = true;
         }
 

@@ -251,7 +251,7 @@ public class CameraManager : SingletonMono<CameraManager> {
 		Transform kChangeTrans = null;
 		// A negative value means nothing has been found yet. Cameras more than 10 units away on
 		// the ground plane (a squared distance over 100) are skipped.
-		float fLenMax = -1.0f;
+		float fLenMin = -1.0f;
 		for ( int i=0; i < m_CameraList.Count; i++ )
 		{
 			Vector3 camVec = m_CameraList[i].position;
@@ -264,8 +264,8 @@ public class CameraManager : SingletonMono<CameraManager> {
 			if ( fLen > 10.0f * 10.0f )	{
 				continue;
 			}
-			if ( fLen < fLenMax || fLenMax < 0.0f ) {
-				fLenMax = fLen;
+			if ( fLen < fLenMin || fLenMin < 0.0f ) {
+				fLenMin = fLen;
 				kChangeTrans = m_CameraList[i];
 			}
 		}

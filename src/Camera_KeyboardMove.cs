@@ -46,14 +46,13 @@ public class Camera_KeyboardMove : CameraBase
 
 	public void MoveCamDir(Vector3 vDir)
 	{
-		Vector3 pos = m_kControlCamera.transform.position + vDir;
-		m_kControlCamera.transform.position = pos;
+		m_kControlCamera.transform.position = m_kControlCamera.transform.position + vDir;
 	}
 
 	public void MoveCam(int iDir)
 	{
 		Vector3 pos = m_kControlCamera.transform.position;
-		bool _bMove = false;
+		bool bMove = false;
 		if (Input.GetKey(KeyCode.LeftArrow))
 		{
 			//  카메라 앞 벡터 얻어오기
@@ -68,7 +67,7 @@ public class Camera_KeyboardMove : CameraBase
 			}
 			v = v * Time.deltaTime * m_fSpeed;
 			pos += v;
-			_bMove = true;
+			bMove = true;
 		}
 		if (Input.GetKey(KeyCode.RightArrow))
 		{
@@ -82,7 +81,7 @@ public class Camera_KeyboardMove : CameraBase
 			}
 			v = -v * Time.deltaTime * m_fSpeed;
 			pos += v;
-			_bMove = true;
+			bMove = true;
 		}
 		if (Input.GetKey(KeyCode.UpArrow))
 		{
@@ -95,10 +94,10 @@ public class Camera_KeyboardMove : CameraBase
 			}
 			// Left crossed with forward gives the camera's own up: forward (0,0,1) gives (0,1,0),
 			// so Up and Down follow the view's tilt.
-			Vector3 vHorizonal = Vector3.Cross(v, m_kControlCamera.forward);
-			v = vHorizonal * Time.deltaTime * m_fSpeed;
+			Vector3 vVertical = Vector3.Cross(v, m_kControlCamera.forward);
+			v = vVertical * Time.deltaTime * m_fSpeed;
 			pos += v;
-			_bMove = true;
+			bMove = true;
 		}
 		if (Input.GetKey(KeyCode.DownArrow))
 		{
@@ -110,14 +109,14 @@ public class Camera_KeyboardMove : CameraBase
 			{
 				v = -m_kControlCamera.right;
 			}
-			Vector3 vHorizonal = Vector3.Cross(v, m_kControlCamera.forward);
-			v = -vHorizonal * Time.deltaTime * m_fSpeed;
+			Vector3 vVertical = Vector3.Cross(v, m_kControlCamera.forward);
+			v = -vVertical * Time.deltaTime * m_fSpeed;
 			pos += v;
-			_bMove = true;
+			bMove = true;
 		}
 
 		// Held arrows add into one position, which is written once per call.
-		if(_bMove == true)
+		if(bMove == true)
 		{
 			m_kControlCamera.transform.position = pos;
 		}
