@@ -40,11 +40,11 @@ public class BaseballManager : MonoBehaviour {
 
                 m_kSpeedCheckTimer.Reset();
 
-                Vector3 pos = Camera.main.ScreenToViewportPoint(Input.mousePosition);
-                Vector3 tempPos = new Vector3(pos.x - 0.5f, pos.y - 0.5f, 0);
+                Vector3 vViewportPos = Camera.main.ScreenToViewportPoint(Input.mousePosition);
+                Vector3 vCenterOffset = new Vector3(vViewportPos.x - 0.5f, vViewportPos.y - 0.5f, 0);
 
                 // 던질 위치를 정한다. 
-                m_vSpawnPos = Camera.main.transform.position + tempPos * 3.5f;
+                m_vSpawnPos = Camera.main.transform.position + vCenterOffset * 3.5f;
             }
         }
 
@@ -72,10 +72,10 @@ public class BaseballManager : MonoBehaviour {
                 BaseBall baseBallCompt = cloneGO.GetComponent<BaseBall>();
                 if( null != baseBallCompt )
                 {
-                    Vector3 vUpDir = Vector3.Cross(dir, Vector3.up);
+                    Vector3 vLeftDir = Vector3.Cross(dir, Vector3.up);
                     // Tilts the throw up by a base 10° plus 1° for every 100 px dragged upward,
                     // and turns it 1° for every 100 px dragged sideways.
-                    Quaternion rotX = Quaternion.AngleAxis(10.0f + fDragUp, vUpDir);
+                    Quaternion rotX = Quaternion.AngleAxis(10.0f + fDragUp, vLeftDir);
                     Quaternion rotY = Quaternion.AngleAxis(fDragRight, Vector3.up);
 
                     Vector3 vFinalDir = rotX * dir;
