@@ -22,8 +22,8 @@ public class BillboardSetting : MonoBehaviour {
 	void LateUpdate () {
         // Facing along the camera-to-object vector, not the camera's forward, keeps off-centre
         // billboards turned toward the camera.
-        Vector3 cameraForward = this.transform.position - Camera.main.transform.position;
-        vTargetRot = Quaternion.LookRotation(cameraForward.normalized);
+        Vector3 vCameraToObject = this.transform.position - Camera.main.transform.position;
+        vTargetRot = Quaternion.LookRotation(vCameraToObject.normalized);
         this.transform.rotation = vTargetRot;
 
     }
