@@ -193,17 +193,17 @@ public class EffectBase : MonoBehaviour
         }
         // Normalised progress; with a duration of 2, 1 s in gives 0.5. A duration of zero makes
         // the value infinite, so the effect expires on the first frame.
-        float length = (Time.time - m_startAnimationTime) / m_animationDuration;
-        if (length > 1.0f)
+        float progress = (Time.time - m_startAnimationTime) / m_animationDuration;
+        if (progress > 1.0f)
         {
             m_isAnimationExpired = true;
             return;
         }
-        m_baseObject.transform.localPosition = Vector3.Lerp(m_startPosition, m_endPosition, m_positionCurve.Evaluate(length) );
-        m_baseObject.transform.localRotation= Quaternion.Euler( Vector3.Lerp( m_startRotation, m_endRotation, m_rotationCurve.Evaluate(length) ) );
-        m_baseObject.transform.localScale = Vector3.Lerp(m_startScale, m_endScale, m_scaleCurve.Evaluate(length));
-        m_material.SetColor(s_strPropertyTintColor, Color.Lerp(m_startColor, m_endColor, m_colorCurve.Evaluate(length)));
-        m_material.SetFloat(s_strPropertyColorStrength, Mathf.Lerp(m_minColorStrength, m_maxColorStrength, m_colorStrengthCurve.Evaluate(length)));
+        m_baseObject.transform.localPosition = Vector3.Lerp(m_startPosition, m_endPosition, m_positionCurve.Evaluate(progress) );
+        m_baseObject.transform.localRotation= Quaternion.Euler( Vector3.Lerp( m_startRotation, m_endRotation, m_rotationCurve.Evaluate(progress) ) );
+        m_baseObject.transform.localScale = Vector3.Lerp(m_startScale, m_endScale, m_scaleCurve.Evaluate(progress));
+        m_material.SetColor(s_strPropertyTintColor, Color.Lerp(m_startColor, m_endColor, m_colorCurve.Evaluate(progress)));
+        m_material.SetFloat(s_strPropertyColorStrength, Mathf.Lerp(m_minColorStrength, m_maxColorStrength, m_colorStrengthCurve.Evaluate(progress)));
 
         // Camera facing applies only when no rotation is animated and m_lookAtCamera is set.
         if (m_startRotation != Vector3.zero || m_endRotation != Vector3.zero || !m_lookAtCamera)
