@@ -22,7 +22,7 @@ public class ARController_Toy_AOS : ARController_Toy_Base
     }
 
     bool m_bCastSuccess;
-    TrackableHit m_lasthitPose;
+    TrackableHit m_lastHit;
     void Update()
     {
         _QuitOnConnectionErrors();
@@ -48,7 +48,7 @@ public class ARController_Toy_AOS : ARController_Toy_Base
         {
             if (Frame.Raycast(Input.mousePosition.x, Input.mousePosition.y, raycastFilter, out hit))
             {
-                m_lasthitPose = hit;
+                m_lastHit = hit;
                 // While held, the item follows every hit without being committed; the last hit is
                 // kept for release.
                 BackItemPos(hit.Pose.position, null, false);
@@ -61,7 +61,7 @@ public class ARController_Toy_AOS : ARController_Toy_Base
         {
             if (m_bCastSuccess == true)
             {
-                BackItemPos(m_lasthitPose.Pose.position, null, true);
+                BackItemPos(m_lastHit.Pose.position, null, true);
                 m_bCastSuccess = false;
             }
         }

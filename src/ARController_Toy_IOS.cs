@@ -78,9 +78,9 @@ public class ARController_Toy_IOS : ARController_Toy_Base
 		return pos;
 	}
 
-	bool HitTestWithResultType (ARPoint point, ARHitTestResultType resultTypes, out Vector3 vPos)
+	bool HitTestWithResultType (ARPoint point, ARHitTestResultType resultType, out Vector3 vPos)
 	{
-		List<ARHitTestResult> hitResults = UnityARSessionNativeInterface.GetARSessionNativeInterface().HitTest(point, resultTypes);
+		List<ARHitTestResult> hitResults = UnityARSessionNativeInterface.GetARSessionNativeInterface().HitTest(point, resultType);
 		if (hitResults.Count > 0) {
 			// Only the first hit result is used.
 			foreach (var hitResult in hitResults) {
