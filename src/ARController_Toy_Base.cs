@@ -165,9 +165,9 @@ public class ARController_Toy_Base : MonoBehaviour
 					{
 						// Y is zeroed so the stage turns only about the vertical axis, facing the
 						// camera without tilting.
-						Vector3 v = Camera.main.transform.position - vWantPos;
-						v.y = 0;
-						stageObjects[ms_iChoiseBack].transform.forward = -v.normalized;
+						Vector3 vToCamera = Camera.main.transform.position - vWantPos;
+						vToCamera.y = 0;
+						stageObjects[ms_iChoiseBack].transform.forward = -vToCamera.normalized;
 					}
 					m_vLastHitPos = stageObjects[ms_iChoiseBack].position;
 				}

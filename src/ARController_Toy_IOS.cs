@@ -53,10 +53,10 @@ public class ARController_Toy_IOS : ARController_Toy_Base
 	Vector3 HitTest()
 	{
 		Vector3 pos = Vector3.zero;
-		Vector3 v = Camera.main.ScreenToViewportPoint(Input.mousePosition);
+		Vector3 vViewportPos = Camera.main.ScreenToViewportPoint(Input.mousePosition);
 		ARPoint point = new ARPoint {
-			x = v.x,
-			y = v.y
+			x = vViewportPos.x,
+			y = vViewportPos.y
 		};
 		
 		// Tried in order: a plane within its extent first, then any horizontal plane, then feature
