@@ -32,7 +32,7 @@ public class GlobalFXManager : SingletonMonoDontDestroy<GlobalFXManager>
 			&& m_listFX[iIndex] != null
 			)
 		{
-			GameObject pkObj = (GameObject)Instantiate( m_listFX[iIndex] );
+			GameObject pkObj = Instantiate( m_listFX[iIndex] );
 			pkObj.transform.position = vPos;
 			pkObj.transform.localRotation = Quaternion.identity;
 			pkObj.transform.localScale = Vector3.one;
@@ -51,7 +51,7 @@ public class GlobalFXManager : SingletonMonoDontDestroy<GlobalFXManager>
 			&& m_listFX[iIndex] != null
 			)
 		{
-			GameObject pkObj = (GameObject)Instantiate( m_listFX[iIndex] );
+			GameObject pkObj = Instantiate( m_listFX[iIndex] );
 			pkObj.transform.position = vPos;
 			pkObj.transform.rotation = vRot;
 			pkObj.transform.localScale = Vector3.one;
@@ -69,7 +69,7 @@ public class GlobalFXManager : SingletonMonoDontDestroy<GlobalFXManager>
 			&& m_listFX[iIndex] != null
 			)
 		{
-			GameObject pkObj = (GameObject)Instantiate( m_listFX[iIndex] );
+			GameObject pkObj = Instantiate( m_listFX[iIndex] );
 			// The parent is set before the local values are reset, so the effect sits at the
 			// parent's origin; a null kParent leaves it at the world origin.
 			pkObj.transform.parent = kParent;

@@ -145,7 +145,7 @@ public class PuzzleType3 : MonoBehaviour {
                             m_kClearTimer.Reset();
                             // Throws if endFX is not assigned; the effect is placed 0.5 units
                             // above the shared parent's origin.
-                            GameObject kFxObj = GameObject.Instantiate(endFX) as GameObject;
+                            GameObject kFxObj = GameObject.Instantiate(endFX);
                             if (kFxObj != null)
                             {
                                 kFxObj.transform.parent = this.transform.parent;
