@@ -58,15 +58,15 @@ public class SimpleMaterialControl : MonoBehaviour
 				
 				if(!bRepeat)
 				{
-					var value = new RevertMaterial();
-					value._kShader = material.shader;
+					var revert = new RevertMaterial();
+					revert._kShader = material.shader;
 					if (material.HasProperty(g_strPropertyColor))
 					{
-						value._kColor = material.GetColor(g_strPropertyColor);
+						revert._kColor = material.GetColor(g_strPropertyColor);
 					}
 					// Both lists grow together, so index i in one always matches index i in the
 					// other.
-					m_listRevertValue.Add(value);
+					m_listRevertValue.Add(revert);
 					m_listSharedMaterial.Add(material);
 				}
 			}
@@ -86,10 +86,10 @@ public class SimpleMaterialControl : MonoBehaviour
 		
 		for (int i = 0; i < m_listSharedMaterial.Count; ++i)
 		{
-			var value = m_listSharedMaterial[i]; 
+			var material = m_listSharedMaterial[i]; 
 			// These are shared materials, so every renderer using them changes too, not only this
 			// model.
-			value.shader = shader; 
+			material.shader = shader; 
 		}
 
 		return;
@@ -98,9 +98,9 @@ public class SimpleMaterialControl : MonoBehaviour
 	{
 		for (int i = 0; i < m_listSharedMaterial.Count; ++i )
 		{
-			var value = m_listSharedMaterial[i];
-			var rmat = m_listRevertValue[i];  
-			value.shader = rmat._kShader; 
+			var material = m_listSharedMaterial[i];
+			var revert = m_listRevertValue[i];  
+			material.shader = revert._kShader; 
 		} 
 	}
 	/// <summary>
@@ -110,10 +110,10 @@ public class SimpleMaterialControl : MonoBehaviour
 	{
 		for (int i = 0; i < m_listSharedMaterial.Count; ++i)
 		{
-			var value = m_listSharedMaterial[i];
-			var rmat = m_listRevertValue[i];   
-			value.shader = rmat._kShader;
-			value.color = rmat._kColor; 
+			var material = m_listSharedMaterial[i];
+			var revert = m_listRevertValue[i];   
+			material.shader = revert._kShader;
+			material.color = revert._kColor; 
 		} 
 	}
     
@@ -121,8 +121,8 @@ public class SimpleMaterialControl : MonoBehaviour
     {
     	for (int i = 0; i < m_listSharedMaterial.Count; ++i)
 		{
-			var value = m_listSharedMaterial[i];   
-			value.SetColor(g_strPropertyColor, kColor); 
+			var material = m_listSharedMaterial[i];   
+			material.SetColor(g_strPropertyColor, kColor); 
 		}
 	}
 	
@@ -137,9 +137,9 @@ public class SimpleMaterialControl : MonoBehaviour
     {
     	for (int i = 0; i < m_listSharedMaterial.Count; ++i)
 		{
-			var value = m_listSharedMaterial[i];
-			var rmat = m_listRevertValue[i];    
-			value.SetColor(g_strPropertyColor, rmat._kColor); 
+			var material = m_listSharedMaterial[i];
+			var revert = m_listRevertValue[i];    
+			material.SetColor(g_strPropertyColor, revert._kColor); 
 		}
 	}
      
@@ -158,29 +158,29 @@ public class SimpleMaterialControl : MonoBehaviour
 		{
 			for (int i = 0; i < m_listSharedMaterial.Count; ++i)
 			{
-				var value = m_listSharedMaterial[i];
-				var rmat = m_listRevertValue[i];				
-				if (value.shader == rmat._kShader)
+				var material = m_listSharedMaterial[i];
+				var revert = m_listRevertValue[i];				
+				if (material.shader == revert._kShader)
 				{
-					value.shader = m_kHideShader;
+					material.shader = m_kHideShader;
 				}
-				value.SetFloat("_Alpha", fAlpha); 
+				material.SetFloat(g_strPropertyAlpha, fAlpha); 
 			}
 		}
 		else
 		{
 			for (int i = 0; i < m_listSharedMaterial.Count; ++i)
 			{
-				var value = m_listSharedMaterial[i];
-				var rmat = m_listRevertValue[i];
+				var material = m_listSharedMaterial[i];
+				var revert = m_listRevertValue[i];
 				// At 1 or above, every material goes back to its original shader, including one
 				// set by ChangeShader.
-				if (value.shader != rmat._kShader)
+				if (material.shader != revert._kShader)
 				{
-					value.shader = rmat._kShader;
+					material.shader = revert._kShader;
 				}
 				 
-				value.SetFloat("_Alpha", 1); 
+				material.SetFloat(g_strPropertyAlpha, 1); 
 			}
 		}
 	}
