@@ -42,20 +42,20 @@ public class MaterialCollection : MonoBehaviour
         }
 
         m_bInit = true;
-        Renderer[] ar = this.transform.GetComponentsInChildren<Renderer>(true);
-        for (int i = 0; i < ar.Length; ++i)
+        Renderer[] renderers = this.transform.GetComponentsInChildren<Renderer>(true);
+        for (int i = 0; i < renderers.Length; ++i)
         {
             Material[] materials = null;
 
-            if (ar[i].GetType() == typeof(ParticleSystemRenderer))
+            if (renderers[i].GetType() == typeof(ParticleSystemRenderer))
             {
                 materials = new Material[1];
                 // Particle renderers contribute only their main material.
-                materials[0] = ar[i].material;
+                materials[0] = renderers[i].material;
             }
             else
             {
-                materials = ar[i].materials;
+                materials = renderers[i].materials;
             }
 
             for (int j = 0; j < materials.Length; ++j)
@@ -98,9 +98,9 @@ public class MaterialCollection : MonoBehaviour
             // Every slot takes its shared material; a single one (a particle renderer's main
             // material) is set alone so any other slot is kept.
             if (materials.Length == 1)
-                ar[i].material = materials[0];
+                renderers[i].material = materials[0];
             else
-                ar[i].materials = materials;
+                renderers[i].materials = materials;
         }
     }
 
