@@ -20,9 +20,8 @@ public class GlobalConstant
 
     public static void TogglePlaneShow()
     {
-        bool bDefaultShow = true;
         //초기값이 어떤게 되던 그 값을 반대로 한다.
-        g_bShowTrackedPlaneShow ^= bDefaultShow;
+        g_bShowTrackedPlaneShow ^= true;
     }
 
     public static void ShowPlane(bool bValue)
