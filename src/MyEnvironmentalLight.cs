@@ -19,24 +19,24 @@ public class MyEnvironmentalLight : MonoBehaviour
         {
             return;
         }
-        float h = Frame.LightEstimate.PixelIntensity / 0.18f;
-        float c = 1.0f;
-        if (h < 1.0f)
+        float fIntensity = Frame.LightEstimate.PixelIntensity / 0.18f;
+        float fColorScale = 1.0f;
+        if (fIntensity < 1.0f)
         {
-            c = h * 0.8f;
+            fColorScale = fIntensity * 0.8f;
         }
         else
         {
-            float e = 1.0f;
-            // With e = 1, p = 1.6: h = 1 gives 0.8 on both branches, and c reaches the cap of 1
-            // near h = 1.67.
-            float p = (e + 1.0f) / e * 0.8f;
-            c = p * (1.0f - 1.0f / (e * h + 1.0f));
+            float fSteepness = 1.0f;
+            // With fSteepness = 1, fGain = 1.6: fIntensity = 1 gives 0.8 on both branches, and
+            // fColorScale reaches the cap of 1 near fIntensity = 1.67.
+            float fGain = (fSteepness + 1.0f) / fSteepness * 0.8f;
+            fColorScale = fGain * (1.0f - 1.0f / (fSteepness * fIntensity + 1.0f));
         }
-        if (c > 1.0f)
+        if (fColorScale > 1.0f)
         {
-            c = 1.0f;
+            fColorScale = 1.0f;
         }
-        Shader.SetGlobalFloat("_GlobalLightEstimation", c);
+        Shader.SetGlobalFloat("_GlobalLightEstimation", fColorScale);
     }
 }
