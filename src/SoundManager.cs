@@ -39,7 +39,7 @@ public class SoundManager : SingletonMonoDontDestroy<SoundManager>
 	private Vector3 m_transformOffset = new Vector3(0,2,-2);
 	private float m_fENVVolume = 1.0f;
 
-	private float m_targetFps = 1 / 30f;
+	private float m_fFadeStepSec = 1 / 30f;
 
 	public static float	m_fBGMVolume = 1.0f;
 	public static float	m_fUISoundVolume = 1.0f;
@@ -159,8 +159,7 @@ public class SoundManager : SingletonMonoDontDestroy<SoundManager>
 			m_kENVSource = null;
 		}
 
-		AudioClip clip = null;
-		clip = ResourceManager.Load<AudioClip>( "Sound/Environment", fileName );
+		AudioClip clip = ResourceManager.Load<AudioClip>( "Sound/Environment", fileName );
 
 		if( clip != null )
 		{
@@ -362,7 +361,7 @@ public class SoundManager : SingletonMonoDontDestroy<SoundManager>
 	/// The second argument is ignored, and the 0.5 factor is applied again, so a value of 1 gives
 	/// 0.5.
 	/// </summary>
-	public void SetBGMVolume( float fValue, bool fIsValueDB = false )
+	public void SetBGMVolume( float fValue, bool bIsValueDB = false )
 	{
 		if(m_kBGMSource != null)
 		{
@@ -401,7 +400,7 @@ public class SoundManager : SingletonMonoDontDestroy<SoundManager>
 					currentVolume = fVolumeFrom + (fVolumeTo - fVolumeFrom) * lerpRatio;
 					SetBGMVolume( currentVolume, true );
 				}
-				yield return new WaitForSecondsRealtime(m_targetFps);
+				yield return new WaitForSecondsRealtime(m_fFadeStepSec);
 			}
 		}
 
