@@ -7,13 +7,13 @@ using UnityEngine;
 /// </summary>
 public class TimeHelperDate
 {
-	private System.DateTime dateNow;
+	private System.DateTime m_dateStart;
 
     private bool m_bStop;
 	
 	public TimeHelperDate(bool bReset = true)
 	{
-        dateNow = System.DateTime.Now;
+        m_dateStart = System.DateTime.Now;
 
         if (bReset == true) {
 			Reset ();
@@ -22,18 +22,18 @@ public class TimeHelperDate
 
 	public void Reset()
 	{
-        dateNow = System.DateTime.Now;
+        m_dateStart = System.DateTime.Now;
 	}
 	
 	public float GetElapsedTime()
 	{
-        return (float)(System.DateTime.Now - dateNow).TotalMilliseconds / 1000.0f;
+        return (float)(System.DateTime.Now - m_dateStart).TotalMilliseconds / 1000.0f;
 	}
 
 	public int GetElapsedTimeToSecond()
 	{
         // TotalSeconds cast to int rounds toward zero, so 2.9 s gives 2.
-        return (int)((System.DateTime.Now - dateNow).TotalSeconds);
+        return (int)((System.DateTime.Now - m_dateStart).TotalSeconds);
     }
 
     public void Resume()
@@ -54,7 +54,7 @@ public class TimeHelperDate
 	public TimeHelperDate Clone() {
 		TimeHelperDate kNewTimeHelper = new TimeHelperDate (false);
 
-        kNewTimeHelper.dateNow = dateNow;
+        kNewTimeHelper.m_dateStart = m_dateStart;
         kNewTimeHelper.m_bStop = m_bStop;
 		
 		return kNewTimeHelper;
