@@ -25,10 +25,10 @@ public class TrackPlaneManager : SingletonMonoDontDestroy< TrackPlaneManager> {
 		 	// Repeats the parenting already done by the Instantiate call above.
 		 	planeObject.transform.parent = transform;
 
-		 	MyTrackedPlaneVisualizer plane 
+		 	MyTrackedPlaneVisualizer planeVisualizer 
 		 		= planeObject.GetComponent<MyTrackedPlaneVisualizer>();
 
-		 	plane.Initialize( m_newPlanes[i] );
+		 	planeVisualizer.Initialize( m_newPlanes[i] );
         }
     }
 }
