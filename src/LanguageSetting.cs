@@ -16,14 +16,14 @@ public class LanguageSetting : MonoBehaviour
 
 	private void UpdateSelect()
 	{
-		int iIndex = (int)StringManager.g_eCurrLanguage;
+		int iCurrLanguage = (int)StringManager.g_eCurrLanguage;
 		string strCheckValue = null;
-		foreach( SystemLanguage val in System.Enum.GetValues( typeof(SystemLanguage) ) )
+		foreach( SystemLanguage eLanguage in System.Enum.GetValues( typeof(SystemLanguage) ) )
 		{
-			int iValue = (int)val;
-			if (iValue == iIndex)
+			int iValue = (int)eLanguage;
+			if (iValue == iCurrLanguage)
 			{
-				strCheckValue = val.ToString();
+				strCheckValue = eLanguage.ToString();
 				break;
 			}
 		}
@@ -31,12 +31,12 @@ public class LanguageSetting : MonoBehaviour
 		// enabled-language mask, e.g. value 2 tests bit 4.
 		if (m_list.items.Count == 0)
 		{
-			foreach (eVoiceLocation val in System.Enum.GetValues(typeof(eVoiceLocation)))
+			foreach (eVoiceLocation eLocation in System.Enum.GetValues(typeof(eVoiceLocation)))
 			{
-				int flag = 1 << (int)val;
-				if ((ServiceManager.ms_iLanguageEnable & flag) > 0)
+				int iBit = 1 << (int)eLocation;
+				if ((ServiceManager.ms_iLanguageEnable & iBit) > 0)
 				{
-					m_list.AddItem(val.ToString());
+					m_list.AddItem(eLocation.ToString());
 				}
 			}
 		}
@@ -48,20 +48,20 @@ public class LanguageSetting : MonoBehaviour
 	private void ChangeValue()
 	{
 		SystemLanguage selectedLanguage = SystemLanguage.Unknown;
-		foreach (SystemLanguage val in System.Enum.GetValues(typeof(SystemLanguage)))
+		foreach (SystemLanguage eLanguage in System.Enum.GetValues(typeof(SystemLanguage)))
 		{
 			// List entries are matched to SystemLanguage by name, so eVoiceLocation names must
 			// equal SystemLanguage names.
-			if (m_list.value.Equals(val.ToString()))
+			if (m_list.value.Equals(eLanguage.ToString()))
 			{
 				// save
-				selectedLanguage = val;
-				PlayerPrefs.SetInt(StringManager.REG_LANGUAGE_KEY, (int)val);
+				selectedLanguage = eLanguage;
+				PlayerPrefs.SetInt(StringManager.REG_LANGUAGE_KEY, (int)eLanguage);
 
 				// The choice is always saved, but strings are reloaded only on a real change.
 				if (selectedLanguage != StringManager.g_eCurrLanguage)
 				{
-					StringManager.LoadStrings(val, true);
+					StringManager.LoadStrings(eLanguage, true);
 				}
 				break;
 			}
