@@ -75,8 +75,7 @@ public class CommonWebPacketProcess : SingletonMono<CommonWebPacketProcess>
         long idx = (long)Singleton<RecvGlobalData>.Instance.m_lIdx;
         body.Add("idx", idx);
 
-        int num2 = (int)Singleton<RecvGlobalData>.Instance.m_iNowStage;
-        body.Add("itemIndex", num2);
+        body.Add("itemIndex", (int)Singleton<RecvGlobalData>.Instance.m_iNowStage);
 
         SingletonMonoDontDestroy<WebPacketModule>.Instance.SendPacket(protocol, body,
             Recv_Packet_StageStart, Recv_Packet_StageStart_Failed, true);
@@ -92,10 +91,10 @@ public class CommonWebPacketProcess : SingletonMono<CommonWebPacketProcess>
 
             Singleton<RecvGlobalData>.Instance.m_iItemState = (int)Body.GetNumber("itemstate");
 
-            int num = (int)Singleton<RecvGlobalData>.Instance.m_iNowStage;
+            int iStage = (int)Singleton<RecvGlobalData>.Instance.m_iNowStage;
             // Scene names come from the stage number, for example stage 3 opens "Demo03"; stage 10
             // would give "Demo010".
-            string scenename = "Demo0" + num;
+            string scenename = "Demo0" + iStage;
             SceneChanger.ChangeScene(scenename);
         }
     }
