@@ -41,9 +41,9 @@ public class Panel_Policy : MonoBehaviour
 
 	private void SetWebViewMargin()
 	{
-		var pnlBG = GameUtil.FindChildRecursiveType<UISprite>(transform, "Sprite_BG");
+		var kBG = GameUtil.FindChildRecursiveType<UISprite>(transform, "Sprite_BG");
 		// The background is updated first so the web view's layout is current before measuring.
-		pnlBG.Update();
+		kBG.Update();
 
 		var targetWidget = GameUtil.FindChildRecursiveType<UIWidget>(transform, "WebViewBG");
 		m_iWebViewMargins = GetWebViewMargin(targetWidget);
@@ -61,21 +61,19 @@ public class Panel_Policy : MonoBehaviour
 		_kTargetWidget.Update();
 		Vector3[] corners = _kTargetWidget.worldCorners;
 		// 카메라 null 체크
-		Camera ca = null;
-		ca = WindowManager.Instance.GetUICamera();
-		if (ca == null)
+		Camera kCamera = WindowManager.Instance.GetUICamera();
+		if (kCamera == null)
 			return null;
 
 		for (int i = 0; i < corners.Length; i++)
 		{
-			Vector3 pos = ca.WorldToScreenPoint(corners[i]);
-			corners[i] = pos;
+			corners[i] = kCamera.WorldToScreenPoint(corners[i]);
 		}
 
 		// Screen pixels are scaled to the default resolution; e.g. a default width of 1280 on a
 		// 2560 screen gives 0.5.
-		float fRatioX = (float)GlobalVersionDefine.g_iDefaultScreenWidth / (float)Screen.width;
-		float fRatioY = (float)GlobalVersionDefine.g_iDefaultScreenHeight / (float)Screen.height;
+		float fRatioX = (float)GlobalVersionDefine.g_iDefaultScreenWidth / Screen.width;
+		float fRatioY = (float)GlobalVersionDefine.g_iDefaultScreenHeight / Screen.height;
 
 		int[] iMargins =
 		{

@@ -73,11 +73,11 @@ public class Panel_Policy2 : MonoBehaviour {
 		// measured.
 		kBG.Update();
 
-		UIWidget kURL_1 = GameUtil.FindChildRecursiveType<UIWidget>(transform, "WebViewBG_1");
-		m_iWebViewMargins_1	= GetWebViewMargin(kURL_1);
+		UIWidget kWebViewBG_1 = GameUtil.FindChildRecursiveType<UIWidget>(transform, "WebViewBG_1");
+		m_iWebViewMargins_1	= GetWebViewMargin(kWebViewBG_1);
 
-		UIWidget kURL_2 = GameUtil.FindChildRecursiveType<UIWidget>(transform, "WebViewBG_2");
-		m_iWebViewMargins_2 = GetWebViewMargin(kURL_2);		
+		UIWidget kWebViewBG_2 = GameUtil.FindChildRecursiveType<UIWidget>(transform, "WebViewBG_2");
+		m_iWebViewMargins_2 = GetWebViewMargin(kWebViewBG_2);		
 	}
 
 	int[] GetWebViewMargin(UIWidget _kTargetWidget)
