@@ -101,7 +101,6 @@ public class BundleManager : BaseLoader
 	{
 		if(m_bInitComplete == true)
 		{
-			string strKey = string.Format("{0}/{1}", assetBundleName, assetName);
 			outObj = AssetBundleManager.LoadAsset<T>(assetBundleName, assetName);
 		}
 		else
