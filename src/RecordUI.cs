@@ -72,7 +72,6 @@ public class RecordUI : SingletonMono<RecordUI> {
 
 	public void OnRecordButtonClick()
 	{
-		bool updown = true;
 		// Clicks are ignored during the post-stop pause and while a start request is pending.
 		if (m_bRecordReady == false)
 			return;
@@ -84,7 +83,7 @@ public class RecordUI : SingletonMono<RecordUI> {
 
 		bool bRecord = Singleton<RecvGlobalData>.Instance.m_bRecord;
 		// XOR with true flips the current state: not recording starts, recording stops.
-		bRecord = bRecord ^ updown;
+		bRecord = bRecord ^ true;
 
 		if (bRecord == true)
 		{

@@ -115,7 +115,6 @@ public class RecordUIAR : SingletonMono<RecordUIAR> {
 
 	public void OnRecordButtonClick()
 	{
-		bool updown = true;
 		if (m_bRecordReady == false)
 			return;
 		
@@ -125,7 +124,7 @@ public class RecordUIAR : SingletonMono<RecordUIAR> {
 		m_bRecordTry = true;
 		
 		bool bRecord = Singleton<RecvGlobalData>.Instance.m_bRecord;
-		bRecord = bRecord ^ updown;
+		bRecord = bRecord ^ true;
 		
 		if (bRecord == true)
 		{
