@@ -578,24 +578,24 @@ public class ServiceManager : SingletonMonoDontDestroy<ServiceManager>
             return iResult;
         }
 
-        bool bWeak = false;
+        bool bOlder = false;
         for (int i = 0; i < 3; ++i)
         {
-            int iVersions = System.Convert.ToInt32(strVersions[i]);
-            int iversions = System.Convert.ToInt32(strMinV[i]);
-            if (iVersions > iversions)
+            int iAppVersion = System.Convert.ToInt32(strVersions[i]);
+            int iMinVersion = System.Convert.ToInt32(strMinV[i]);
+            if (iAppVersion > iMinVersion)
             {
                 break;
             }
-            else if (iVersions < iversions)
+            else if (iAppVersion < iMinVersion)
             {
-                bWeak = true;
+                bOlder = true;
                 break;
             }
         }
 
         //강제 업데이트
-        if (bWeak)
+        if (bOlder)
         {
             iResult = 1;
             return iResult;
@@ -607,24 +607,24 @@ public class ServiceManager : SingletonMonoDontDestroy<ServiceManager>
             return iResult;
         }
 
-        bWeak = false;
+        bOlder = false;
         for (int i = 0; i < 3; ++i)
         {
-            int iVersions = System.Convert.ToInt32(strVersions[i]);
-            int iweakv = System.Convert.ToInt32(strWeakV[i]);
-            if (iVersions > iweakv)
+            int iAppVersion = System.Convert.ToInt32(strVersions[i]);
+            int iWeakVersion = System.Convert.ToInt32(strWeakV[i]);
+            if (iAppVersion > iWeakVersion)
             {
                 break;
             }
-            else if (iVersions < iweakv)
+            else if (iAppVersion < iWeakVersion)
             {
-                bWeak = true;
+                bOlder = true;
                 break;
             }
         }
 
         //일반 업데이트
-        if (bWeak)
+        if (bOlder)
         {
             iResult = 2;
         }
