@@ -12,7 +12,7 @@ public class SceneChanger : MonoBehaviour
     public static string    g_strNextScene = string.Empty;
 
     public CommonBar  bar;
-    private int iUpdate = 0;
+    private int m_iUpdateCount = 0;
     private TimeHelper m_kTimer;
 
     // Use this for initialization
@@ -36,7 +36,7 @@ public class SceneChanger : MonoBehaviour
 
         // Skips the first frame, then waits until at least 1 s has passed, which also gives
         // UnloadUnusedAssets time to run.
-        if (iUpdate >= 1)
+        if (m_iUpdateCount >= 1)
         {
             float fDelay = 1.0f;
             if (fElapesed < fDelay)
@@ -47,7 +47,7 @@ public class SceneChanger : MonoBehaviour
             UnityEngine.SceneManagement.SceneManager.LoadScene(g_strNextScene);
         }
 
-        ++iUpdate;
+        ++m_iUpdateCount;
     }
 
     public static void ChangeScene( string strScene )
