@@ -242,8 +242,7 @@ public class SettingWindow : MonoBehaviour
             PlayerPrefs.SetFloat("drag", dragSlider.value);
             const float c_fBaseDragSpeed = 0.3f;
             // The slider scales a base speed of 0.3: slider 0.5 gives 0.15, slider 1.0 gives 0.3.
-            float fDrageValue = c_fBaseDragSpeed * dragSlider.value;
-            CameraBase.ms_fDragSpeed = fDrageValue;
+            CameraBase.ms_fDragSpeed = c_fBaseDragSpeed * dragSlider.value;
         }
     }
 
