@@ -223,8 +223,7 @@ public class StringManager
         xmlDocument.LoadXml(textAsset.text);
 
         // The string table is taken as the second top-level node, after the XML declaration.
-        XmlNode xmlNode = xmlDocument.FirstChild;
-        XmlNode stringTable = xmlNode.NextSibling;
+        XmlNode stringTable = xmlDocument.FirstChild.NextSibling;
         return stringTable.Attributes;
     }
     ///////////////////////////////////////////////////////////////////////////////
