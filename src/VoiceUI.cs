@@ -95,17 +95,17 @@ public class VoiceUI : MonoBehaviour
         }
     }
 
-    void SpeechRecognizedFailedEventHandler(string obj, long requestIndex)
+    void SpeechRecognizedFailedEventHandler(string strError, long requestIndex)
     {
         m_labelOutput.text = StringManager.GetString(20200003);
     }
 
-    private void RecognitionSuccessEventHandler(RecognitionResponse obj, long requestIndex)
+    private void RecognitionSuccessEventHandler(RecognitionResponse kResponse, long requestIndex)
     {
-        if (obj != null && obj.results.Length > 0)
+        if (kResponse != null && kResponse.results.Length > 0)
         {
             // Uses only the first alternative of the first result as the command.
-            m_labelOutput.text = obj.results[0].alternatives[0].transcript;
+            m_labelOutput.text = kResponse.results[0].alternatives[0].transcript;
 
             ActorManager.VoiceCommand(m_labelOutput.text);
         }
