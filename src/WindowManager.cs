@@ -44,23 +44,23 @@ public class WindowManager : SingletonMonoDontDestroy<WindowManager>
 	{
 		// Each close runs on its own, not short-circuited, so every window closes; true if any was
 		// open.
-		bool bRetTemp = CloseSettingWindow();
-		bool bRetTemp2 = CloseBuyPopup();
-		bool bRetTemp3 = CloseDialoguePopup();
+		bool bSettingClosed = CloseSettingWindow();
+		bool bBuyClosed = CloseBuyPopup();
+		bool bDialogueClosed = CloseDialoguePopup();
 
-		return (bRetTemp || bRetTemp2 || bRetTemp3);
+		return (bSettingClosed || bBuyClosed || bDialogueClosed);
 	}
 
 	//////////////////////////////////////////////////////
 	public bool CloseForBack()
 	{
-		bool bRetTemp = CloseSettingWindow();
+		bool bSettingClosed = CloseSettingWindow();
 		// An open buy popup is reported as handled but is left open.
-		bool bRetTemp2 = (m_kBuyPopup != null);
+		bool bBuyOpen = (m_kBuyPopup != null);
 		// Only a yes/no dialog is closed here; an OK dialog still counts as handled.
-		bool bRetTemp3 = CloseDialoguePopup(true);//yes no popup close
+		bool bDialogueHandled = CloseDialoguePopup(true);//yes no popup close
 
-		return (bRetTemp || bRetTemp2 || bRetTemp3);
+		return (bSettingClosed || bBuyOpen || bDialogueHandled);
 	}
 
 	//////////////////////////////////////////////////////
