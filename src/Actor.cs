@@ -445,7 +445,7 @@ public partial class Actor : Obstacle, IActorAvoider
     {
         if( GetInWater() == true)
         {
-            if(ActorIndex != 2)
+            if(ActorIndex != (int)ACTORINDEX.A_CROW)
             {
                 Play3DVoice_Random("28_PoolWater", 4);
             }
@@ -460,7 +460,7 @@ public partial class Actor : Obstacle, IActorAvoider
             switch (m_iTouchVoice)
             {
                 case 0:
-                    if (ActorIndex != 2)
+                    if (ActorIndex != (int)ACTORINDEX.A_CROW)
                     {
                         Play3DVoice("13_Hi");
                     }
@@ -472,7 +472,7 @@ public partial class Actor : Obstacle, IActorAvoider
                     m_iTouchVoice++;
                     break;
                 case 1:
-                    if (ActorIndex != 2)
+                    if (ActorIndex != (int)ACTORINDEX.A_CROW)
                     {
                         Play3DVoice("02_MyName");
                     }
@@ -483,7 +483,7 @@ public partial class Actor : Obstacle, IActorAvoider
                     m_iTouchVoice++;
                     break;
                 case 2:
-                    if (ActorIndex != 2)
+                    if (ActorIndex != (int)ACTORINDEX.A_CROW)
                     {
                         Play3DVoice("00_WithPlay");
                     }
@@ -494,7 +494,7 @@ public partial class Actor : Obstacle, IActorAvoider
                     m_iTouchVoice++;
                     break;
                 case 3:
-                    if (ActorIndex != 2)
+                    if (ActorIndex != (int)ACTORINDEX.A_CROW)
                     {
                         Play3DVoice("17_WeToget_1");
                     }
@@ -507,7 +507,7 @@ public partial class Actor : Obstacle, IActorAvoider
                 case 4:
                     if (Singleton<RecvGlobalData>.Instance.m_iNowStage == 1)
                     {
-                        if (ActorIndex != 2)
+                        if (ActorIndex != (int)ACTORINDEX.A_CROW)
                         {
                             Play3DVoice("17_WeToget_5");
                         }
@@ -518,7 +518,7 @@ public partial class Actor : Obstacle, IActorAvoider
                     }
                     else
                     {
-                        if (ActorIndex != 2)
+                        if (ActorIndex != (int)ACTORINDEX.A_CROW)
                         {
                             Play3DVoice_Random("27_Touch", 4);
                         }
@@ -530,7 +530,7 @@ public partial class Actor : Obstacle, IActorAvoider
                     m_iTouchVoice++;
                     break;
                 case 5:
-                    if (ActorIndex != 2)
+                    if (ActorIndex != (int)ACTORINDEX.A_CROW)
                     {
                         Play3DVoice_Random("27_Touch", 4);
                     }
@@ -2131,7 +2131,7 @@ public partial class Actor : Obstacle, IActorAvoider
                 {
                     if (iDice == 1)
                     {
-                        if (ActorIndex != 2)
+                        if (ActorIndex != (int)ACTORINDEX.A_CROW)
                         {
                             Play3DVoice_Random("15_Dizzy", 2, false, 1, true);
                         }

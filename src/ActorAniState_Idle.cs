@@ -195,7 +195,7 @@ internal class ActorAniState_Sit : ActorAniStateBase
             if (kParentProp.GetJongryu() == ActorPropJongryu.Bench2 ||
                 kParentProp.GetJongryu() == ActorPropJongryu.Bench2_Small)
             {
-                if (2 != _kProperty._kParentActor.ActorIndex)
+                if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
                 {
                     _kProperty._kParentActor.Play3DVoice_Random("09_Sofa", 2, false, 1, true);
                 }
@@ -206,7 +206,7 @@ internal class ActorAniState_Sit : ActorAniStateBase
             }
             else if (kParentProp.GetJongryu() == ActorPropJongryu.Chair || kParentProp.GetJongryu() == ActorPropJongryu.Chair2)
             {
-                if (2 != _kProperty._kParentActor.ActorIndex)
+                if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
                 {
                     _kProperty._kParentActor.Play3DVoice("01_Thanks", false, false, true);
                 }
@@ -217,7 +217,7 @@ internal class ActorAniState_Sit : ActorAniStateBase
             }
             else if (kParentProp.GetJongryu() == ActorPropJongryu.SeaSaw)
             {
-                if (2 != _kProperty._kParentActor.ActorIndex)
+                if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
                 {
                     _kProperty._kParentActor.Play3DVoice_Random("11_SeeSaw", 2, false, 1, true);
                 }
@@ -228,7 +228,7 @@ internal class ActorAniState_Sit : ActorAniStateBase
             }
             else if (kParentProp.GetJongryu() == ActorPropJongryu.SpringBird || kParentProp.GetJongryu() == ActorPropJongryu.SpringWhale)
             {
-                if (2 != _kProperty._kParentActor.ActorIndex)
+                if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
                 {
                     _kProperty._kParentActor.Play3DVoice("29_SpringChair", false, false, true);
                 }
@@ -239,7 +239,7 @@ internal class ActorAniState_Sit : ActorAniStateBase
             }
             else if (kParentProp.GetJongryu() == ActorPropJongryu.Tayo_Bung)
             {
-                if (2 != _kProperty._kParentActor.ActorIndex)
+                if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
                 {
                     // Even choice between a random "26_Tayo" clip and the fixed "26_Tayo_4".
                     int iRand = UnityEngine.Random.Range(0, 2);
@@ -260,7 +260,7 @@ internal class ActorAniState_Sit : ActorAniStateBase
             }
             else if (kParentProp.GetJongryu() == ActorPropJongryu.Gani_Bung || kParentProp.GetJongryu()  == ActorPropJongryu.Lani_Bung)
             {
-                if (2 != _kProperty._kParentActor.ActorIndex)
+                if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
                 {
                     _kProperty._kParentActor.Play3DVoice_Random("26_Tayo", 3, false, 2, true);
                 }
@@ -271,7 +271,7 @@ internal class ActorAniState_Sit : ActorAniStateBase
             }
             else if (kParentProp.GetJongryu() == ActorPropJongryu.Heart_Bung)
             {
-                if (2 != _kProperty._kParentActor.ActorIndex)
+                if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
                 {
                     _kProperty._kParentActor.Play3DVoice("26_Tayo_3", false, false, true);
                 }
@@ -282,7 +282,7 @@ internal class ActorAniState_Sit : ActorAniStateBase
             }
             else if (kParentProp.GetJongryu() == ActorPropJongryu.DuckTube)
             {
-                if (2 != _kProperty._kParentActor.ActorIndex)
+                if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
                 {
                     _kProperty._kParentActor.Play3DVoice("16_DuckTube", false, false, true);
                 }
@@ -293,7 +293,7 @@ internal class ActorAniState_Sit : ActorAniStateBase
             }
             else if (kParentProp.GetJongryu() == ActorPropJongryu.BusStation || kParentProp.GetJongryu() == ActorPropJongryu.BusStation_Small)
             {
-                if (2 != _kProperty._kParentActor.ActorIndex)
+                if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
                 {
                     _kProperty._kParentActor.Play3DVoice("23_Station", false, false, true);
                 }
@@ -369,9 +369,9 @@ internal class ActorAniState_Lie : ActorAniStateBase
     public override void Start()
     {
         DoAnimationLegacy(eActorAnimationDefine.ACTOR_ANI_LIE);
-        if (2 != _kProperty._kParentActor.ActorIndex)
+        if ((int)ACTORINDEX.A_CROW != _kProperty._kParentActor.ActorIndex)
         {
-            // Picks one of 4 "25_Bed" clips. Only ActorIndex 2 uses the fixed line instead.
+            // Picks one of 4 "25_Bed" clips. Only A_CROW uses the fixed line instead.
             _kProperty._kParentActor.Play3DVoice_Random("25_Bed", 4, false, 1, true);
         }
         else
