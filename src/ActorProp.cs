@@ -184,8 +184,8 @@ public class ActorProp : MonoBehaviour
         if (stackAniState.Count > 0)
         {
             ActorPropAniStateBase curAniState = stackAniState.Peek();
-            bool bRunning = curAniState.Process();
-            if (bRunning == false)
+            bool bPlaying = curAniState.Process();
+            if (bPlaying == false)
             {
                 curAniState.End();
                 eActorPropAnimationState next = curAniState.GetNextState();
