@@ -392,14 +392,14 @@ public class ActorManager
 					if(kActor.transform.parent != kActor.GetActorRoot())
 						kActor.transform.parent = kActor.GetActorRoot().transform;
 				}
-				jObject.Add("x", (double)kActor.transform.localPosition.x);
-				jObject.Add("y", (double)kActor.transform.localPosition.y);
-				jObject.Add("z", (double)kActor.transform.localPosition.z);
+				jObject.Add("x", kActor.transform.localPosition.x);
+				jObject.Add("y", kActor.transform.localPosition.y);
+				jObject.Add("z", kActor.transform.localPosition.z);
 				// Actors store world euler angles while props store local ones; Load restores them
 				// the same way, so the two must stay paired.
-				jObject.Add("fx", (double)kActor.transform.eulerAngles.x);
-				jObject.Add("fy", (double)kActor.transform.eulerAngles.y);
-				jObject.Add("fz", (double)kActor.transform.eulerAngles.z);
+				jObject.Add("fx", kActor.transform.eulerAngles.x);
+				jObject.Add("fy", kActor.transform.eulerAngles.y);
+				jObject.Add("fz", kActor.transform.eulerAngles.z);
 
 				if(kActor.transform.parent != tParent)
 					kActor.transform.parent = tParent;
@@ -436,12 +436,12 @@ public class ActorManager
 				jObject.Add("type", iActorType);
 				jObject.Add("id", kActorProp.GetActorPropIndex());
 
-				jObject.Add("x", (double)kActorProp.transform.localPosition.x);
-				jObject.Add("y", (double)kActorProp.transform.localPosition.y);
-				jObject.Add("z", (double)kActorProp.transform.localPosition.z);
-				jObject.Add("fx", (double)kActorProp.transform.localEulerAngles.x);
-				jObject.Add("fy", (double)kActorProp.transform.localEulerAngles.y);
-				jObject.Add("fz", (double)kActorProp.transform.localEulerAngles.z);
+				jObject.Add("x", kActorProp.transform.localPosition.x);
+				jObject.Add("y", kActorProp.transform.localPosition.y);
+				jObject.Add("z", kActorProp.transform.localPosition.z);
+				jObject.Add("fx", kActorProp.transform.localEulerAngles.x);
+				jObject.Add("fy", kActorProp.transform.localEulerAngles.y);
+				jObject.Add("fz", kActorProp.transform.localEulerAngles.z);
 
 				int iToyIndex = 0;
 				PropRoot kRoot = kActorProp.GetPropRoot();

@@ -73,8 +73,7 @@ public class PropWayPointPath : MonoBehaviour
     {
         if (wayPoints == null || wayPoints.Count == 0) return null;
         int index = !bReverse ? wayPoints.Count - 1 : 0;
-        PropWayPoint lastPoint = wayPoints[index];
-        return lastPoint;
+        return wayPoints[index];
     }
 
 	private void OnDrawGizmos()

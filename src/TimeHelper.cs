@@ -118,10 +118,10 @@ public class TimeHelper : TimeHelperBase
 		}
 
 		if (m_bStop == true) {
-			return (float)(m_iStopTick - m_iStartTick) / 1000.0f;
+			return (m_iStopTick - m_iStartTick) / 1000.0f;
 		}
 
-		return (float)(System.Environment.TickCount - m_iStartTick) / 1000.0f;
+		return (System.Environment.TickCount - m_iStartTick) / 1000.0f;
 	}
 
 	public void SetAddTick(int iAddTick)
