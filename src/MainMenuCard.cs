@@ -115,7 +115,7 @@ public class MainMenuCard : MonoBehaviour
 	{
 		while (true)
 		{
-			// Waits each frame until stage selection returns a nonzero index.
+			// Waits each frame until the server login has given a nonzero idx.
 			if (RecvGlobalData.Instance.m_lIdx == 0)
 				yield return null;
 			else
